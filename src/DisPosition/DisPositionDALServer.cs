@@ -1,0 +1,90 @@
+using Ats.DAL.Interface.DisPosition;
+using Ats.Foundation.Message;
+using Ats.Foundation.Message.Serializer;
+using Ats.Model.YuKon;
+
+namespace Ats.DAL.CEDA.DisPosition
+{
+	/// <summary>
+	/// Decodes position broadcasts from the ATS feed format into LoanfoldposVO.
+	/// </summary>
+	public class DisPositionDALServer : BaseDALServer,IDisPositionDALServer
+	{
+        public string SvrId {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// 接收信息
+        /// </summary>
+        /// <param name="topics"></param>
+        public void SubScribePricing(string[] topics)
+        {
+            SubScribe(SvrId, topics);
+        }
+
+        /// <summary>
+        /// 停止接收广播
+        /// </summary>
+        /// <param name="topics"></param>
+        public void UnSubScribePricing(string[] topics)
+        {
+            UnSubScribe(SvrId, topics);
+        }
+
+        /// <summary>
+        /// RelativeClose界面获取Srv发的广播信息
+        /// </summary>
+        /// <param name="msg"></param>
+        /// <returns></returns>
+        public override AtsMsg<object> CEDAToAtsMsg(com.adaptiveMQ2.message.Message msg)
+        {
+            AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
+            if (null != msg)
+            {
+                string blobMsg = "";
+                bool compress = false;
+                // Defaults to ATSFEED when the message has no COMPRESS field.
+                string serAppType = Ats.Message.MsgTag.ATSFEED;
+
+                // The presence of COMPRESS, not MSGSERTYPE, decides whether the serializer type is
+                // read from the message.
+                if (msg.MessageBody.haseField(Ats.Message.MsgTag.COMPRESS) != 0)
+                {
+                    serAppType = msg.MessageBody.getString(Ats.Message.MsgTag.MSGSERTYPE);
+                }
+
+                if (msg.MessageBody.haseField(Ats.Message.MsgTag.COMPRESS) != 0)
+                {
+                    compress = msg.MessageBody.getInt(Ats.Message.MsgTag.COMPRESS) == 1 ? true : false;
+                }
+                if (compress)
+                {
+                    blobMsg = msg.MessageBody.getGZIPString(Ats.Message.MsgTag.BLOCKMSG);
+                }
+                else
+                {
+                    blobMsg = msg.MessageBody.getString(Ats.Message.MsgTag.BLOCKMSG);
+                }
+                if (!string.IsNullOrEmpty(blobMsg))
+                {
+                    // Only the ATSFEED type is decoded, and only its inner Body is kept; any other
+                    // type leaves Body null.
+                    if (serAppType == Ats.Message.MsgTag.ATSFEED)
+                    {
+                        atsMsg.Body = MsgHelper.DeserializeToATSMessage<LoanfoldposVO>(blobMsg, MsgSerializerType.ATSFEED).Body;
+                    }
+                }
+
+                if (msg.MessageBody.haseField(Ats.Message.MsgTag.SENDTIME) != 0)
+                {
+                    atsMsg.Header.SendTime = msg.MessageBody.getString(Ats.Message.MsgTag.SENDTIME);
+                }
+            }
+            return atsMsg;
+        }
+    }
+
+
+}
