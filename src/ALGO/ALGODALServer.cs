@@ -125,10 +125,10 @@ namespace Ats.DAL.CEDA.ALGO
                     }
                     else
                     {
-                        // Decoded here but never raised through OnDALOrderCancelReject; only the
-                        // returned AtsMsg carries it.
+                        // Raised through OnDALOrderCancelReject as well as returned.
                         var Body = MsgHelper.Deserialize<OrderCancelReject>(message, MsgSerializerType);
                         atsMsg.Body = Body;
+                        onDALOrderCancelReject(atsMsg);
                     }
 
                 }

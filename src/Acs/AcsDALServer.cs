@@ -4,7 +4,6 @@ using Atf.Common.Core;
 using Atf.Common;
 using Ats.Foundation.Message;
 using Ats.DAL.Interface.Acs;
-using com.udp.util;
 using Ats.Model.Acs;
 using Atf.MQ.Imp;
 using com.adaptiveMQ2.message;
@@ -24,9 +23,12 @@ namespace Ats.DAL.CEDA.Acs
           public string SvrId { get; set; }
           public string Topic { get; set; }
 
+          /// <summary>
+          /// Reports every MQ connection change through onData.
+          /// </summary>
           public void Initialize()
           {
-
+               MQIIIManager.Instance.MQConnectionEvent += Instance_MQConnectionEvent;
           }
 
           /// <summary>

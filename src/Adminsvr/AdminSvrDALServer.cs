@@ -7,7 +7,6 @@ using Ats.Model.DataManager.StaticData;
 using Ats.Model.AWCMessage;
 using Ats.Foundation.Message;
 using Atf.Common;
-using Ats.DAL.Interface.Cache.AWCMessageCache;
 using Ats.Foundation.Message.Serializer;
 using com.adaptiveMQ2.message;
 

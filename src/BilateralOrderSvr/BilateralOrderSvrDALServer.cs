@@ -13,7 +13,7 @@ namespace Ats.DAL.CEDA.BilateralOrderSvr
     /// Server-side DAL for bilateral quote negotiation: sends quote, deal and reject requests and
     /// turns pushed bus messages into typed AtsMsg bodies raised through DALBilOrder.
     /// </summary>
-    internal class BilateralOrderSvrDALServer : BaseDALServer, IBilateralOrderSvrDALServer, IBaseDALServer
+    public class BilateralOrderSvrDALServer : BaseDALServer, IBilateralOrderSvrDALServer, IBaseDALServer
     {
         public string SvrId { get; set; }
 

@@ -46,40 +46,40 @@ namespace Ats.DAL.CEDA.DisPosition
                 string blobMsg = "";
                 bool compress = false;
                 // Defaults to ATSFEED when the message has no COMPRESS field.
-                string serAppType = Ats.Message.MsgTag.ATSFEED;
+                string serAppType = MsgTag.ATSFEED;
 
                 // The presence of COMPRESS, not MSGSERTYPE, decides whether the serializer type is
                 // read from the message.
-                if (msg.MessageBody.haseField(Ats.Message.MsgTag.COMPRESS) != 0)
+                if (msg.MessageBody.haseField(MsgTag.COMPRESS) != 0)
                 {
-                    serAppType = msg.MessageBody.getString(Ats.Message.MsgTag.MSGSERTYPE);
+                    serAppType = msg.MessageBody.getString(MsgTag.MSGSERTYPE);
                 }
 
-                if (msg.MessageBody.haseField(Ats.Message.MsgTag.COMPRESS) != 0)
+                if (msg.MessageBody.haseField(MsgTag.COMPRESS) != 0)
                 {
-                    compress = msg.MessageBody.getInt(Ats.Message.MsgTag.COMPRESS) == 1 ? true : false;
+                    compress = msg.MessageBody.getInt(MsgTag.COMPRESS) == 1 ? true : false;
                 }
                 if (compress)
                 {
-                    blobMsg = msg.MessageBody.getGZIPString(Ats.Message.MsgTag.BLOCKMSG);
+                    blobMsg = msg.MessageBody.getGZIPString(MsgTag.BLOCKMSG);
                 }
                 else
                 {
-                    blobMsg = msg.MessageBody.getString(Ats.Message.MsgTag.BLOCKMSG);
+                    blobMsg = msg.MessageBody.getString(MsgTag.BLOCKMSG);
                 }
                 if (!string.IsNullOrEmpty(blobMsg))
                 {
                     // Only the ATSFEED type is decoded, and only its inner Body is kept; any other
                     // type leaves Body null.
-                    if (serAppType == Ats.Message.MsgTag.ATSFEED)
+                    if (serAppType == MsgTag.ATSFEED)
                     {
                         atsMsg.Body = MsgHelper.DeserializeToATSMessage<LoanfoldposVO>(blobMsg, MsgSerializerType.ATSFEED).Body;
                     }
                 }
 
-                if (msg.MessageBody.haseField(Ats.Message.MsgTag.SENDTIME) != 0)
+                if (msg.MessageBody.haseField(MsgTag.SENDTIME) != 0)
                 {
-                    atsMsg.Header.SendTime = msg.MessageBody.getString(Ats.Message.MsgTag.SENDTIME);
+                    atsMsg.Header.SendTime = msg.MessageBody.getString(MsgTag.SENDTIME);
                 }
             }
             return atsMsg;

@@ -22,11 +22,11 @@ namespace Ats.DAL.CEDA.MarginSvr
         public string SvrId { get; set; }
 
         /// <summary>
-        /// Empty body: calling this subscribes to nothing, while UnSubScribeMargin does unsubscribe
-        /// from SvrId.
+        /// Subscribes the topics on SvrId; UnSubScribeMargin is its counterpart.
         /// </summary>
         public void SubScribeMargin(string[] topics)
         {
+            SubScribe(SvrId, topics);
         }
 
         public void UnSubScribeMargin(string[] topics)

@@ -7,6 +7,7 @@ using Ats.Foundation.Message.Serializer;
 using Ats.Foundation.Utils;
 using Ats.Model;
 using Ats.Model.Admin;
+using com.adaptiveMQ2.message;
 
 
 namespace Ats.DAL.CEDA.Modifier

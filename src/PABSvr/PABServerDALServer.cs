@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using Ats.DAL.Interface.PABSvr;
 using Atf.Common;
 using Ats.Model.DataManager.PABMainTain;
-using Ats.Model.Exchange;
-using Ats.Model.OMS.Flow;
 using Ats.Foundation.Message;
-using Ats.Model.DataManager.FlowinfomaintsvrManager;
 using Ats.Model.DataManager.StaticData;
 
 

@@ -45,44 +45,44 @@ namespace Ats.DAL.CEDA.Pricing
                 string blobMsg = "";
                 bool compress = false;
                 // JSON is the default when the message has no COMPRESS field.
-                string serAppType = Ats.Message.MsgTag.JSON;
+                string serAppType = MsgTag.JSON;
 
                 // MSGSERTYPE is read only when COMPRESS is present. If COMPRESS is there without
                 // MSGSERTYPE, the type becomes whatever getString returns for a missing field.
-                if (msg.MessageBody.haseField(Ats.Message.MsgTag.COMPRESS) != 0)
+                if (msg.MessageBody.haseField(MsgTag.COMPRESS) != 0)
                 {
-                    serAppType = msg.MessageBody.getString(Ats.Message.MsgTag.MSGSERTYPE);
+                    serAppType = msg.MessageBody.getString(MsgTag.MSGSERTYPE);
                 }
 
-                if (msg.MessageBody.haseField(Ats.Message.MsgTag.COMPRESS) != 0)
+                if (msg.MessageBody.haseField(MsgTag.COMPRESS) != 0)
                 {
-                    compress = msg.MessageBody.getInt(Ats.Message.MsgTag.COMPRESS) == 1 ? true : false;
+                    compress = msg.MessageBody.getInt(MsgTag.COMPRESS) == 1 ? true : false;
                 }
                 if (compress)
                 {
-                    blobMsg = msg.MessageBody.getGZIPString(Ats.Message.MsgTag.BLOCKMSG);
+                    blobMsg = msg.MessageBody.getGZIPString(MsgTag.BLOCKMSG);
                 }
                 else
                 {
-                    blobMsg = msg.MessageBody.getString(Ats.Message.MsgTag.BLOCKMSG);
+                    blobMsg = msg.MessageBody.getString(MsgTag.BLOCKMSG);
                 }
                 if (!string.IsNullOrEmpty(blobMsg))
                 {
                     // JSON and JSONLIST are both decoded as a single CustomPrice; ATSFEED uses the
                     // feed serializer, and any other type leaves Body null.
-                    if (serAppType == Ats.Message.MsgTag.JSON ||
-                        serAppType == Ats.Message.MsgTag.JSONLIST)
+                    if (serAppType == MsgTag.JSON ||
+                        serAppType == MsgTag.JSONLIST)
                     {
                         atsMsg.Body = MsgHelper.Deserialize<CustomPrice>(blobMsg, MsgSerializerType.JSON);
                     }
-                    else if (serAppType == Ats.Message.MsgTag.ATSFEED)
+                    else if (serAppType == MsgTag.ATSFEED)
                     {
                         atsMsg.Body = MsgHelper.Deserialize<CustomPrice>(blobMsg, MsgSerializerType.ATSFEED);
                     }
                 }
-                if (msg.MessageBody.haseField(Ats.Message.MsgTag.SENDTIME) != 0)
+                if (msg.MessageBody.haseField(MsgTag.SENDTIME) != 0)
                 {
-                    atsMsg.Header.SendTime = msg.MessageBody.getString(Ats.Message.MsgTag.SENDTIME);
+                    atsMsg.Header.SendTime = msg.MessageBody.getString(MsgTag.SENDTIME);
                 }
             }
             return atsMsg;

@@ -1,4 +1,3 @@
-using Ats.Message.Pricing;
 using System;
 using Ats.DAL.Interface.Pricing;
 using Ats.Foundation.Message;
@@ -121,31 +120,31 @@ namespace Ats.DAL.CEDA.Pricing
             {
                 string blobMsg = "";
                 bool compress = false;
-                string serAppType = Ats.Message.MsgTag.JSON;
+                string serAppType = MsgTag.JSON;
 
                 // The MSGSERTYPE field is read only when COMPRESS is present; without COMPRESS the
                 // type stays JSON.
-                if (msg.MessageBody.haseField(Ats.Message.MsgTag.COMPRESS) != 0)
+                if (msg.MessageBody.haseField(MsgTag.COMPRESS) != 0)
                 {
-                    serAppType = msg.MessageBody.getString(Ats.Message.MsgTag.MSGSERTYPE);
+                    serAppType = msg.MessageBody.getString(MsgTag.MSGSERTYPE);
                 }
 
-                if (msg.MessageBody.haseField(Ats.Message.MsgTag.COMPRESS) != 0)
+                if (msg.MessageBody.haseField(MsgTag.COMPRESS) != 0)
                 {
-                    compress = msg.MessageBody.getInt(Ats.Message.MsgTag.COMPRESS) == 1 ? true : false;
+                    compress = msg.MessageBody.getInt(MsgTag.COMPRESS) == 1 ? true : false;
                 }
                 if (compress)
                 {
-                    blobMsg = msg.MessageBody.getGZIPString(Ats.Message.MsgTag.BLOCKMSG);
+                    blobMsg = msg.MessageBody.getGZIPString(MsgTag.BLOCKMSG);
                 }
                 else
                 {
-                    blobMsg = msg.MessageBody.getString(Ats.Message.MsgTag.BLOCKMSG);
+                    blobMsg = msg.MessageBody.getString(MsgTag.BLOCKMSG);
                 }
                 if (!string.IsNullOrEmpty(blobMsg))
                 {
-                    if (serAppType == Ats.Message.MsgTag.JSON ||
-                      serAppType == Ats.Message.MsgTag.JSONLIST)
+                    if (serAppType == MsgTag.JSON ||
+                      serAppType == MsgTag.JSONLIST)
                     {
                         // STALEWARNING. is tested before WARNING.; the two prefixes don't overlap,
                         // and each picks its own model type.
@@ -163,16 +162,16 @@ namespace Ats.DAL.CEDA.Pricing
                         }
                     }
                     // ATSFEED payloads are always decoded as OfrRate, whatever the topic.
-                    if (serAppType == Ats.Message.MsgTag.ATSFEED)
+                    if (serAppType == MsgTag.ATSFEED)
                     {
                         atsMsg.Body = MsgHelper.Deserialize<OfrRate>(blobMsg, MsgSerializerType.ATSFEED);
                     }
                 }
 
                 // SendTime is set before the events fire, so handlers can read it.
-                if (msg.MessageBody.haseField(Ats.Message.MsgTag.SENDTIME) != 0)
+                if (msg.MessageBody.haseField(MsgTag.SENDTIME) != 0)
                 {
-                    atsMsg.Header.SendTime = msg.MessageBody.getString(Ats.Message.MsgTag.SENDTIME);
+                    atsMsg.Header.SendTime = msg.MessageBody.getString(MsgTag.SENDTIME);
                 }
 
                 // The warning and stale events fire by topic even when the block was empty and

@@ -22,28 +22,28 @@ namespace Ats.DAL.CEDA.QuoteSvr
                 bool compress = false;
                 string serAppType = "JSON";
 
-                if (msg.MessageBody.haseField(Ats.Message.MsgTag.SENDTIME) != 0)
+                if (msg.MessageBody.haseField(MsgTag.SENDTIME) != 0)
                 {
-                    atsMsg.Header.SendTime = msg.MessageBody.getString(Ats.Message.MsgTag.SENDTIME);
+                    atsMsg.Header.SendTime = msg.MessageBody.getString(MsgTag.SENDTIME);
                 }
 
-                if (msg.MessageBody.haseField(Ats.Message.MsgTag.MSGSERTYPE) != 0)
+                if (msg.MessageBody.haseField(MsgTag.MSGSERTYPE) != 0)
                 {
-                    serAppType = msg.MessageBody.getString(Ats.Message.MsgTag.MSGSERTYPE);
+                    serAppType = msg.MessageBody.getString(MsgTag.MSGSERTYPE);
                 }
-                if (msg.MessageBody.haseField(Ats.Message.MsgTag.COMPRESS) != 0)
+                if (msg.MessageBody.haseField(MsgTag.COMPRESS) != 0)
                 {
                     // Only 1 selects GZIP decoding.
-                    compress = msg.MessageBody.getInt(Ats.Message.MsgTag.COMPRESS) == 1 ? true : false;
+                    compress = msg.MessageBody.getInt(MsgTag.COMPRESS) == 1 ? true : false;
                 }
 
                 if (compress)
                 {
-                    blobMsg = msg.MessageBody.getGZIPString(Ats.Message.MsgTag.BLOCKMSG);
+                    blobMsg = msg.MessageBody.getGZIPString(MsgTag.BLOCKMSG);
                 }
                 else
                 {
-                    blobMsg = msg.MessageBody.getString(Ats.Message.MsgTag.BLOCKMSG);
+                    blobMsg = msg.MessageBody.getString(MsgTag.BLOCKMSG);
                 }
 
                 if (!string.IsNullOrEmpty(blobMsg))
@@ -59,8 +59,7 @@ namespace Ats.DAL.CEDA.QuoteSvr
                     }
                 }
 
-                // This sets SendTime a second time with the same value, using the MsgTag from a
-                // different namespace.
+                // This sets SendTime a second time with the same value.
                 if (msg.MessageBody.haseField(MsgTag.SENDTIME) != 0)
                 {
                     atsMsg.Header.SendTime = msg.MessageBody.getString(MsgTag.SENDTIME);

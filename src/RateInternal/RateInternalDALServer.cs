@@ -1,6 +1,5 @@
 using Ats.DAL.Interface.RateIntenal;
 using Ats.Foundation.Message;
-using Ats.Message.Pricing;
 using Ats.Model.Pricing;
 using Atf.Common;
 using Atf.MQIII;
@@ -52,29 +51,29 @@ namespace Ats.DAL.CEDA.RateInternal
                 bool compress = false;
                 string serAppType = "JSON";
 
-                if (msg.MessageBody.haseField(Ats.Message.MsgTag.SENDTIME) != 0)
+                if (msg.MessageBody.haseField(MsgTag.SENDTIME) != 0)
                 {
-                    atsMsg.Header.SendTime = msg.MessageBody.getString(Ats.Message.MsgTag.SENDTIME);
+                    atsMsg.Header.SendTime = msg.MessageBody.getString(MsgTag.SENDTIME);
                 }
 
-                if (msg.MessageBody.haseField(Ats.Message.MsgTag.MSGSERTYPE) != 0)
+                if (msg.MessageBody.haseField(MsgTag.MSGSERTYPE) != 0)
                 {
-                    serAppType = msg.MessageBody.getString(Ats.Message.MsgTag.MSGSERTYPE);
+                    serAppType = msg.MessageBody.getString(MsgTag.MSGSERTYPE);
                 }
-                if (msg.MessageBody.haseField(Ats.Message.MsgTag.COMPRESS) != 0)
+                if (msg.MessageBody.haseField(MsgTag.COMPRESS) != 0)
                 {
                     // Only 1 selects GZIP decoding; with any other value the block is read as a
                     // plain string.
-                    compress = msg.MessageBody.getInt(Ats.Message.MsgTag.COMPRESS) == 1 ? true : false;
+                    compress = msg.MessageBody.getInt(MsgTag.COMPRESS) == 1 ? true : false;
                 }
 
                 if (compress)
                 {
-                    blobMsg = msg.MessageBody.getGZIPString(Ats.Message.MsgTag.BLOCKMSG);
+                    blobMsg = msg.MessageBody.getGZIPString(MsgTag.BLOCKMSG);
                 }
                 else
                 {
-                    blobMsg = msg.MessageBody.getString(Ats.Message.MsgTag.BLOCKMSG);
+                    blobMsg = msg.MessageBody.getString(MsgTag.BLOCKMSG);
                 }
 
                 LogHelper.Debug(blobMsg);

@@ -1,0 +1,424 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Ats.DAL.CEDA.OptionSvr;
+using Ats.DAL.CEDA.PABSvr;
+using Ats.DAL.CEDA.PositionWarningSvr;
+using Ats.DAL.CEDA.PPSvr;
+using Ats.DAL.CEDA.PriceFeedSvr;
+using Ats.DAL.CEDA.Pricing;
+using Ats.DAL.CEDA.PricingSvr;
+using Ats.DAL.CEDA.QuoteSvr;
+using Ats.DAL.CEDA.RateInternal;
+using Ats.DAL.CEDA.RiskMonitorSvr;
+using Ats.DAL.CEDA.SettlementSvr;
+using Ats.DAL.CEDA.StoplosslimitSvr;
+using Ats.DAL.CEDA.Validation;
+using Ats.Foundation.Common.FxOptionPricing.Model;
+using Ats.Foundation.Message;
+using Ats.Foundation.Message.Serializer;
+using Ats.Model.Blender;
+using Ats.Model.DataManager.PABMainTain;
+using Ats.Model.DX.PeSvr;
+using Ats.Model.FxoStrategy;
+using Ats.Model.MO.Message;
+using Ats.Model.OptionBtSvr;
+using Ats.Model.OptionPricingModel;
+using Ats.Model.Order;
+using Ats.Model.Position;
+using Ats.Model.PPSvr;
+using Ats.Model.Pricing;
+using Ats.Model.QuotationAnalysis;
+using Ats.Model.QuoteSvr;
+using Ats.Model.Settlement;
+using Ats.Model.YuKon;
+using Atf.MQIII;
+using com.adaptiveMQ2.message;
+using Newtonsoft.Json;
+using Xunit;
+using static Ats.DAL.CEDA.Tests.Bus;
+using OptionModel = Ats.Model.OptionSvr;
+
+namespace Ats.DAL.CEDA.Tests
+{
+    /// <summary>
+    /// One test a job (JOBS.md rows 24 to 45), each through the DAL class on the stand-in bus.
+    /// </summary>
+    public class JobTests2
+    {
+        public JobTests2()
+        {
+            SignIn();
+        }
+
+        /// <summary>
+        /// A service that answers each request with a list holding the request once.
+        /// </summary>
+        private static List<Message> ServeList(string svrId)
+        {
+            return Serve(svrId, r => "[" + Paras(r) + "]");
+        }
+
+        [Fact]
+        public void Job24_OptionPricing()
+        {
+            var pricing = Echo("OptPricingSvr");
+            var xs = Echo("OptXsSvr");
+            Assert.IsType<TrialPricing>(new OptPricingSvrDALServer().CallPricing2(new TrialPricing()).Body);
+            var dal = new OptXsSvrDALServer();
+            Assert.IsType<StructureDataPo>(dal.CallPricing(new StructureDataPo()).Body);
+            Assert.IsType<StructureDataPo>(dal.CallPricingFirst(new StructureFirstPo()).Body);
+            Assert.Equal("ATS.OPTPRICINGSVR.PRICING2", pricing.Single().Destination);
+            Assert.Equal("ATS.OPTXSSVR.PRICING,ATS.OPTXSSVR.PRICING", Topics(xs));
+        }
+
+        [Fact]
+        public void Job25_OptionBackTests()
+        {
+            var requests = Echo("OptionBtSvr");
+            var dal = new OptionBtSvrDALService();
+            Assert.NotNull(dal.CallSettingQuery(new RequestSettingQuery()).Body);
+            Assert.NotNull(dal.CallSettingUpdate(new RequestSettingUpdate { Operation = "Query" }).Body);
+            Assert.IsType<OptionCTRLModel>(dal.CallCTRL(new OptionCTRLModel()).Body);
+            Assert.NotNull(dal.CallBtResult(new RequestBtResult()).Body);
+            Assert.NotNull(dal.CallBtResultData(new RequestBtResultData()).Body);
+            Assert.Equal("ATS.OPTIONBTSVR.SETTING,ATS.OPTIONBTSVR.SETTING,ATS.OPTIONBTSVR.CTRL,ATS.OPTIONBTSVR.BTRESULT,ATS.OPTIONBTSVR.BTRESULTDATA", Topics(requests));
+            Assert.Equal("Query,Update", string.Join(",", requests.Take(2).Select(r => (string)Json(r)["Operation"])));
+
+            var got = Capture(dal);
+            dal.SubScribeCTRL();
+            Publish("OptionBtSvr", "ATS.OPTIONBTSVR.CTRL", "{}");
+            dal.UnSubScribeCTRL();
+            Publish("OptionBtSvr", "ATS.OPTIONBTSVR.CTRL", "{}");
+            Assert.IsType<OptionCTRLModel>(Body(got.Single()));
+        }
+
+        [Fact]
+        public void Job26_OptionPositions()
+        {
+            var requests = ServeList("OptionSvr");
+            var dal = new OptionSvrDALService();
+            Assert.Single(dal.ReqOptionSvr(new OptionModel.RequestOptionSvr()).Body);
+            Assert.Equal("ATS.OPTIONSVR.OPTIONPOSITION", requests.Single().Destination);
+
+            var got = Capture(dal);
+            dal.SubScribe(new[] { "ATS.OPTIONSVR.POSITION", "ATS.ENTITY01.STP.DEALBLOTTER" });
+            Publish("OptionSvr", "ATS.OPTIONSVR.POSITION", "[{},{}]");
+            Publish("OptionSvr", "ATS.ENTITY01.STP.DEALBLOTTER", "[{}]");
+            Assert.Equal(2, ((List<OptionModel.ResponseOptionSvr>)Body(got[0])).Count);
+            Assert.Null(Body(got[1]));
+        }
+
+        [Fact]
+        public void Job27_PabCashAndTraderSignIn()
+        {
+            var requests = Serve("PabSvr", r => r.Destination.StartsWith("YM.PABCASH.")
+                ? JsonConvert.SerializeObject(new { balance = 100 + (int)Json(r)["amount"] })
+                : "{}");
+            var dal = new PABServerDALServer { SvrId = "PabSvr" };
+            Assert.Equal(130L, dal.reqAmount(new Dictionary<string, object> { { "amount", 30 } }).Body["balance"]);
+            Assert.IsType<SigInRep>(dal.reqSign(new ReqSign()).Body);
+            Assert.Equal("YM.PABCASH.T1,YM.PABSVR.CHECKINOUT", Topics(requests));
+        }
+
+        [Fact]
+        public void Job28_PositionWarningsForThisLocation()
+        {
+            var requests = Serve("WarnSvr", r => (string)Json(r)["Location"] == "SH" ? "{\"Code\":\"0000\",\"Data\":[{},{}]}" : "{\"Code\":\"0001\"}");
+            var dal = new PositionWarningDALServer { SvrId = "WarnSvr" };
+            Assert.Equal(2, dal.RequestInitialData().Count);
+            Atf.Pingo.Utils.Constants.LocalParams.LOCATION_PARAM = "BJ";
+            Assert.Empty(dal.RequestInitialData());
+            Assert.Equal("ATS.POSITIONWARNING", requests[0].Destination);
+
+            var got = Capture(dal);
+            dal.SubscribePositionWarningSvr(new[] { "ATS.POSITIONWARNING.PUSH" });
+            Publish("WarnSvr", "ATS.POSITIONWARNING.PUSH", "{}", gzip: true);
+            Assert.IsType<PositionMonitorEntity>(Body(got.Single()));
+        }
+
+        [Fact]
+        public void Job29_BankCardsAndFees()
+        {
+            var requests = Echo("PPSvr");
+            var dal = new PPSvrDALServer { SvrId = "PPSvr" };
+            Assert.IsType<RespBank>(dal.reqAddCard(new ResqBank()).Body);
+            Assert.IsType<RespSelect>(dal.reqSelectCard(new ResqSelect()).Body);
+            dal.reqAlterCard(new ResqAlter());
+            dal.reqDeleteCard(new ResqDelete());
+            dal.reqIntoGold(new ResqIntoGold());
+            dal.reqGold(new ResqGold());
+            dal.reqApprove(new ResqApprove());
+            Assert.IsType<RespFeeAmount>(dal.reqFeeAmount(new ResqFeeAmount()).Body);
+            Assert.IsType<YgFeeTrialRequest>(dal.ReqFeeTrial(new YgFeeTrialRequest()).Body);
+            Assert.Equal("YM.P.B.A,YM.P.B.F,YM.P.B.D,YM.P.B.U,YM.P.B.I,YM.P.B.O,YM.P.O.I,YM.P.O.I,YG_FEETRIAL", Topics(requests));
+        }
+
+        [Fact]
+        public void Job30_PriceFeedIncrementsAndSnapshots()
+        {
+            var dal = new PriceFeedSvrDALServer { SvrId = "FeedPxSvr" };
+            var got = Capture(dal);
+            dal.SubScribePriceFeedSvr(new[] { "PX.C.USDCNY" });
+            Publish("FeedPxSvr", "PX.C.USDCNY", JsonConvert.SerializeObject(new MarketDataIncrementalRefresh()));
+            Publish("FeedPxSvr", "PX.C.USDCNY", JsonConvert.SerializeObject(new MarketDataSnapshotFullRefresh()));
+            Assert.IsType<MarketDataIncrementalRefresh>(Body(got[0]));
+            Assert.IsType<MarketDataSnapshotFullRefresh>(Body(got[1]));
+        }
+
+        [Fact]
+        public void Job31_CasPricing()
+        {
+            var requests = Echo("CasSvr");
+            Assert.IsType<TRFXOResult>(new CasSvrDALServer { SvrId = "CasSvr" }.RequestPricing(new TRFXOParam()).Body);
+            Assert.Equal("CASSVR.PRICING.CMDTY", requests.Single().Destination);
+        }
+
+        [Fact]
+        public void Job32_CurvesAndPricingEngine()
+        {
+            var requests = Serve("PeSvr", r => r.Destination == "PESVR.PRICING.R" ? Paras(r) : "[" + Paras(r) + "]");
+            var dal = new PsSvrDALServer { SvrId = "PeSvr" };
+            Assert.Single(dal.RequestSwapCurve(new SwapCurveRequest()).Body);
+            Assert.Single(dal.RequestYieldCurve(new YieldCurveRequest()).Body);
+            Assert.Single(dal.RequestVolSurface(new VolSurfRequest()).Body);
+            Assert.IsType<TRFXOResult>(dal.RequestPricing(new TRFXOParam()).Body);
+            Assert.Equal("PESVR.MKT.R.SWP,PESVR.MKT.R.YLC,PESVR.MKT.R.FXVOL,PESVR.PRICING.R", Topics(requests));
+        }
+
+        [Fact]
+        public void Job33_PricingRequests()
+        {
+            var requests = Serve("PriceSvr", r => r.Destination == "QUOTESPREAD.LAST" ? "[" + Paras(r) + "]" : Paras(r));
+            var dal = new PricingDALServer { SvrId = "PriceSvr" };
+            Assert.IsType<OfrTempPntdifAdj>(dal.OfrTempPntdifAdj(new OfrTempPntdifAdj()).Body);
+            Assert.IsType<MnulOfr>(dal.MnulOfr(new MnulOfr()).Body);
+            Assert.IsType<RskPremPntdif>(dal.RskPremPntdif(new RskPremPntdif()).Body);
+            Assert.IsType<ScnApl>(dal.ScnApl(new ScnApl()).Body);
+            Assert.IsType<StatusAdj>(dal.StatusAdj(new StatusAdj()).Body);
+            Assert.Single(dal.GetOfrRates(new RParas()).Body);
+            Assert.Equal("TEMP_PNTDIF,MNUL_OFR,RSK_PREM_PNTDIF,SCN_APL,FEED_STATUS,QUOTESPREAD.LAST", Topics(requests));
+        }
+
+        [Fact]
+        public void Job34_PriceWarnings()
+        {
+            var requests = Serve("PriceSvr", r => r.Destination == "WARNING.INIT" ? "[{}]" : r.Destination == "WARNING.MANUALCHECK" ? "{}" : "true");
+            var dal = new PricingDALServer { SvrId = "PriceSvr" };
+            Assert.Single(dal.InitWarning(new WarningInit()).Body);
+            Assert.True(dal.Apply(new ApplyReqMsg()).Body);
+            Assert.True(dal.Reomve(new RemovePassReqMsg()).Body);
+            Assert.True(dal.Pass(new RemovePassReqMsg()).Body);
+            Assert.IsType<ReplyManualCheck>(dal.ManualCheck(new RequestManualCheck()).Body);
+            Assert.True(dal.ApplyPass(new ApplyReqMsg()).Body);
+            Assert.Equal("WARNING.INIT,WARNING.MODIFYPARAM,WARNING.MODIFYRECORD,WARNING.MODIFYRECORD,WARNING.MANUALCHECK,WARNING.PASSPRICE", Topics(requests));
+
+            var got = Capture(dal);
+            var warnings = new List<object>();
+            var stale = new List<object>();
+            dal.OnDALOfrWarning += warnings.Add;
+            dal.OnDALStale += stale.Add;
+            dal.SubScribePricing(new[] { "OFR.EURUSD", "WARNING.EURUSD", "STALEWARNING.EURUSD" });
+            Publish("PriceSvr", "OFR.EURUSD", "{}");
+            Publish("PriceSvr", "WARNING.EURUSD", "{}");
+            Publish("PriceSvr", "STALEWARNING.EURUSD", "{}");
+            Publish("PriceSvr", "OFR.EURUSD", MsgHelper.Serializer(new OfrRate(), MsgSerializerType.ATSFEED), "ATSFEED");
+            Assert.IsType<OfrRate>(Body(got[0]));
+            Assert.IsType<OfrWarnRcdtbl>(Body(warnings.Single()));
+            Assert.IsType<StaleWarning>(Body(stale.Single()));
+            Assert.IsType<OfrRate>(Body(got[3]));
+        }
+
+        [Fact]
+        public void Job35_CustomPrices()
+        {
+            var requests = ServeList("CustomSvr");
+            var dal = new CustomPricingDALServer { SvrId = "CustomSvr" };
+            Assert.Single(dal.InitCustomPrice(new CustomPriceParams()).Body);
+            Assert.Equal("PBOX.LAST", requests.Single().Destination);
+
+            var got = Capture(dal);
+            dal.SubScribePricing(new[] { "PBOX.EURUSD" });
+            Publish("CustomSvr", "PBOX.EURUSD", "{}", "JSONLIST");
+            Publish("CustomSvr", "PBOX.EURUSD", MsgHelper.Serializer(new CustomPrice(), MsgSerializerType.ATSFEED), "ATSFEED");
+            Assert.All(got, o => Assert.IsType<CustomPrice>(Body(o)));
+            Assert.Equal(2, got.Count);
+        }
+
+        [Fact]
+        public void Job36_ExternalRates()
+        {
+            var requests = ServeList("ExtSvr");
+            var dal = new RateExternalDALServer { SvrId = "ExtSvr" };
+            Assert.Single(dal.GetOfrRates(new RParas()).Body);
+            Assert.Single(dal.GetExDatePrice(new ExDatePriceParas()).Body);
+            Assert.Equal("EXTERNALQUOTE.LAST,QUOTE_FX", Topics(requests));
+
+            var got = Capture(dal);
+            dal.SubScribePricing(new[] { "EXT.EURUSD" });
+            Publish("ExtSvr", "EXT.EURUSD", "{}");
+            Publish("ExtSvr", "EXT.EURUSD", MsgHelper.Serializer(new ExtOfrPrice(), MsgSerializerType.ATSFEED), "ATSFEED");
+            Assert.Equal(2, got.Count(o => Body(o) is ExtOfrPrice));
+        }
+
+        [Fact]
+        public void Job37_LivePricingOrdersAndMarketData()
+        {
+            var requests = Echo("LiveSvr");
+            var dal = new PricingSvrDALServer { SvrId = "LiveSvr" };
+            Assert.IsType<TPricingorders>(dal.ModifyPricingOrders(new TPricingorders()).Body);
+            Assert.Equal("YM.P.A100", requests.Single().Destination);
+
+            var got = Capture(dal);
+            var orders = new List<object>();
+            dal.OnDALPricingOrder += orders.Add;
+            dal.SubScribePricing(new[] { "YM.P.A100", "PX.B.EURUSD" });
+            Publish("LiveSvr", "YM.P.A100", "{}");
+            Publish("LiveSvr", "PX.B.EURUSD", JsonConvert.SerializeObject(new MarketDataIncrementalRefresh { SecurityID = "EURUSD=B" }));
+            Publish("LiveSvr", "PX.B.EURUSD", JsonConvert.SerializeObject(new MarketDataSnapshotFullRefresh { SecurityID = "USDJPY=B" }));
+            Assert.IsType<TPricingorders>(Body(orders.Single()));
+            Assert.Equal("EURUSD", ((MarketDataIncrementalRefresh)Body(got[1])).Symbol);
+            Assert.Equal("USDJPY", ((MarketDataSnapshotFullRefresh)Body(got[2])).Symbol);
+        }
+
+        [Fact]
+        public void Job38_SimulatedPricingGivesASnapshotThenUpdates()
+        {
+            var dal = new SimulatePricingSvrDALServer();
+            var got = Capture(dal);
+            dal.SubScribePricing(new[] { "PX.C.USDCNY" });
+            for (int i = 0; i < 40 && !got.ToArray().Any(o => Body(o) is MarketDataIncrementalRefresh); i++)
+                Thread.Sleep(100);
+            var bodies = got.ToArray().Select(Body).Cast<MarketData>().ToList();
+            Assert.Contains(bodies, b => b is MarketDataSnapshotFullRefresh);
+            Assert.Contains(bodies, b => b is MarketDataIncrementalRefresh);
+            Assert.All(bodies, b => Assert.Equal("USDCNY=C", b.SecurityID));
+            Assert.Equal("Crossing", bodies[0].MDFeedType);
+        }
+
+        [Fact]
+        public void Job39_QuoteServerStatus()
+        {
+            var dal = new QuoteSvrDALServer();
+            var got = Capture(dal);
+            dal.SubScribe(new[] { "QUOTESVR.STATUS" });
+            Publish("QuoteSvr", "QUOTESVR.STATUS", "{}", gzip: true);
+            Assert.IsType<QuoteSvrStatusPo>(Body(got.Single()));
+        }
+
+        [Fact]
+        public void Job40_InternalRateStatistics()
+        {
+            var requests = new List<Message>();
+            MQIIIManager.Instance.Connect("RateSvr", r =>
+            {
+                requests.Add(r);
+                if (r.Destination == "OHLC.LAST")
+                    return Reply("[{}]");
+                var reply = new Message { SvrID = "RateSvr", Destination = r.Destination };
+                reply.MessageBody.addString(3, r.Destination + ":" + r.MessageBody.getString(3));
+                return reply;
+            });
+            var dal = new RateInternalDALServer { SvrId = "RateSvr" };
+            Assert.Single(dal.Request("EURUSD", "G1").Body);
+            Assert.Single(dal.RequestRMDS("EURUSD").Body);
+            Assert.Equal("1D,T", string.Join(",", requests.Select(r => (string)Json(r)["TEXT"])));
+            Assert.Equal("EURUSD", (string)Json(requests[1])["NOMDENTRIES"][0]["INR_DATA_IDF"]);
+
+            var ohlc = dal.requestHistoryData(new ConditionParam { TEXT = "1D", INR_DATA_IDF = "EURUSD" });
+            var tick = dal.requestHistoryData(new ConditionParam { INR_DATA_IDF = "EURUSD" });
+            Assert.Equal("OHLC:{\"INR_DATA_IDF\":\"EURUSD\",\"BeginTime\":null,\"EndTime\":null,\"TEXT\":\"1D\"}", ohlc.BlobMessage);
+            Assert.StartsWith("TICK:", tick.BlobMessage);
+            Assert.Equal("TICK", tick.Topic);
+
+            var got = Capture(dal);
+            dal.SubScribeRate(new[] { "OHLC.EURUSD" });
+            Publish("RateSvr", "OHLC.EURUSD", "{}");
+            Assert.IsType<RateStatistic>(Body(got.Single()));
+        }
+
+        [Fact]
+        public void Job41_RiskMonitorByTopic()
+        {
+            var dal = new RiskMonitorSvrDALServer { SvrId = "RiskSvr" };
+            var risk = new List<object>();
+            var member = new List<object>();
+            dal.OnDALRiskMonitor += risk.Add;
+            dal.OnMemberRisk += member.Add;
+            dal.SubScribeRiskMontitorSvr(new[] { "YM.RM.C.A1", "YM.RM.M.A1" });
+            Publish("RiskSvr", "YM.RM.C.A1", "{}");
+            Publish("RiskSvr", "YM.RM.M.A1", "{}");
+            Assert.IsType<RiskMonitor>(Body(risk.Single()));
+            Assert.IsType<RiskMonitor>(Body(member.Single()));
+        }
+
+        [Fact]
+        public void Job42_Settlement()
+        {
+            var requests = Echo("StlSvr");
+            var dal = new SettlementSvrDALServer { SvrId = "StlSvr" };
+            Assert.IsType<Back>(dal.OpenStl(new Batch()).Body);
+            Assert.IsType<Back>(dal.Operation(new StlTask()).Body);
+            Assert.Equal("YM.S.B,YM.S.T", Topics(requests));
+
+            var got = Capture(dal);
+            dal.SubScribeSettlementSvr(new[] { "YM.S.C" });
+            Publish("StlSvr", "YM.S.C", "{}", gzip: true);
+            Assert.IsType<StlTaskControl>(Body(got.Single()));
+        }
+
+        [Fact]
+        public void Job43_StopLossLimits()
+        {
+            var dal = new StoplosslimitSvrDALServer { SvrId = "LimitSvr", TopicLimit = "SL.LIMIT", TopicDetail = "SL.DETAIL" };
+            var got = Capture(dal);
+            dal.subscribeLimitSvr(new[] { "SL.LIMIT", "SL.DETAIL" });
+            Publish("LimitSvr", "SL.LIMIT", "{}");
+            Publish("LimitSvr", "SL.DETAIL", "{}");
+            Assert.IsType<StoplosslimitForJson>(Body(got[0]));
+            Assert.IsType<StoplosslimitdetailForJson>(Body(got[1]));
+        }
+
+        [Fact]
+        public void Job44_MarketPricePushesDecodeTheFeed()
+        {
+            var dal = new MktPriceSvrDALServer { SvrId = "MktSvr" };
+            var got = Capture(dal);
+            dal.subscribeLimitSvr(new[] { "MKT.PRICE" });
+            Publish("MktSvr", "MKT.PRICE", MsgHelper.Serializer(new MktPrice(), MsgSerializerType.MSG_SERIALIZE_TYPE_ATS), "ATSFEED");
+            Publish("MktSvr", "MKT.PRICE", "{}");
+            Assert.IsType<MktPrice>(Body(got[0]));
+            Assert.Null(Body(got[1]));
+        }
+
+        [Fact]
+        public void Job45_UserCheckAndForcedLogout()
+        {
+            var requests = Serve("UserSvr", r =>
+            {
+                var request = Json(r);
+                var parameter = request["parameter"];
+                switch ((string)request["method"])
+                {
+                    case "UserCheck":
+                        return parameter["loginInfo"] != null ? "{\"code\":\"2100\"}" : "{\"code\":\"2101\",\"msg\":\"no login\"}";
+                    case "CheckUser":
+                        return (string)parameter["location"] == "SH" ? "{\"code\":\"0000\"}" : "{\"code\":\"0003\",\"msg\":\"denied\"}";
+                    default:
+                        return JsonConvert.SerializeObject(new { code = "0000", who = parameter["sid"] ?? parameter["groupName"] });
+                }
+            });
+            var dal = new ValidationDALServer { SvrId = "UserSvr", Topic = "ATS.USER" };
+            var login = dal.CheckUser("trader1", "pw", "Pricing");
+            Assert.Equal("2100", login.Header.Code);
+            Assert.Null(login.Header.Exception);
+            Assert.Equal("0000", dal.CheckUser("trader1", "pw", "M1", "opr", "G1", "1").Header.Code);
+            Atf.Pingo.Utils.Constants.LocalParams.LOCATION_PARAM = "BJ";
+            var denied = dal.CheckUser("trader1", "pw", "M1", "opr", "G1", "1");
+            Assert.Equal("denied", denied.Header.Exception);
+            Assert.Equal("S9", dal.ForceLogout("S9").Body["who"]);
+            Assert.Equal("desk1", dal.ForceLogout2("Group", new List<string> { "desk1", "desk2" }).Body["who"]);
+            Assert.Equal("ATS.USER", requests[0].Destination);
+        }
+    }
+}
