@@ -51,6 +51,9 @@ namespace Ats.Foundation.Message
         public const string FORMAT_JSONLIST = "JSONLIST";
         private const string FeedMarker = "ATSFEEDMEESAGEVERSION";
 
+        /// <summary>
+        /// True for the kinds written as feed text; SQ has no format here and is refused.
+        /// </summary>
         private static bool isFeed(MsgSerializerType type)
         {
             if (type == MsgSerializerType.MSG_SERIALIZE_TYPE_SQ)
@@ -91,7 +94,7 @@ namespace Ats.Foundation.Message
 
         public static AtsMsg<T> DeserializeToATSMessage<T>(string s, MsgSerializerType type)
         {
-            isFeed(type);
+            isFeed(type); // refuses SQ
             JObject feed = JObject.Parse(s);
             if (feed[FeedMarker] == null)
             {
