@@ -5,6 +5,7 @@ using Atf.Common;
 using Atf.MQIII;
 using Ats.DAL.Interface;
 using Ats.Foundation.Message;
+using Ats.Model;
 using com.adaptiveMQ2.message;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -93,6 +94,39 @@ namespace Ats.DAL.CEDA.Tests
             msg.MessageBody.addString(4, type);
             msg.MessageBody.addString(7, "20261214 09:30:00");
             MQIIIManager.Instance.Publish(svrId, topic, msg);
+        }
+
+        /// <summary>
+        /// The field a test sets on a request, or a stand-in service puts in a reply or push.
+        /// </summary>
+        public const string Id = "x1";
+        public const string Pushed = "{\"id\":\"x1\"}";
+
+        public static T Set<T>(T model) where T : BaseModel
+        {
+            model.Fields["id"] = Id;
+            return model;
+        }
+
+        /// <summary>
+        /// The field as the typed body keeps it: a field of its own on the wire.
+        /// </summary>
+        public static string Get(object body)
+        {
+            return (string)JObject.FromObject(body)["id"];
+        }
+
+        /// <summary>
+        /// Asserts, on the service side, that each request (or its list's first item) carries the
+        /// field the test set.
+        /// </summary>
+        public static void Carried(IEnumerable<Message> requests)
+        {
+            Assert.All(requests, r =>
+            {
+                JToken sent = JToken.Parse(Paras(r));
+                Assert.Equal(Id, (string)(sent is JArray ? sent[0] : sent)["id"]);
+            });
         }
 
         public static object Body(object delivered)

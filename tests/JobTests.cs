@@ -58,8 +58,8 @@ namespace Ats.DAL.CEDA.Tests
             var dal = new FeedStatusMonitorDALService();
             var got = Capture(dal);
             dal.SubScribe("FeedSvr", new[] { "FEED.STATUS" });
-            Publish("FeedSvr", "FEED.STATUS", "{}", gzip: true);
-            Assert.IsType<FixFS>(Body(got.Single()));
+            Publish("FeedSvr", "FEED.STATUS", Pushed, gzip: true);
+            Assert.Equal(Id, Get(Assert.IsType<FixFS>(Body(got.Single()))));
         }
 
         [Fact]
@@ -67,12 +67,13 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = Echo("ServiceBatch");
             var dal = new ManualServiceBatchDALServer();
-            Assert.NotNull(dal.ReqServiceBatch(new ManualServiceBatchRequest()).Body);
-            Assert.NotNull(dal.CallLog(new ServiceLogReq()).Body);
-            var pnl = dal.ReqRealizedPnl(new RealizedPnlReq());
+            Assert.Equal(Id, Get(dal.ReqServiceBatch(Set(new ManualServiceBatchRequest())).Body));
+            Assert.Equal(Id, Get(dal.CallLog(Set(new ServiceLogReq())).Body));
+            var pnl = dal.ReqRealizedPnl(Set(new RealizedPnlReq()));
             Assert.Equal("0000", pnl.Header.Code);
-            Assert.NotNull(pnl.Body);
+            Assert.Equal(Id, Get(pnl.Body));
             Assert.Equal("ats.pingo.batch,ats.pingo.servicelog,ats.pingo.realizedpnl", Topics(requests));
+            Carried(requests);
         }
 
         [Fact]
@@ -81,8 +82,8 @@ namespace Ats.DAL.CEDA.Tests
             var dal = new SystemAlertDALService();
             var got = Capture(dal);
             dal.SubScribe("AlertSvr", new[] { "ALERT" });
-            Publish("AlertSvr", "ALERT", "{}", gzip: true);
-            Assert.IsType<OfrWninfTbl>(Body(got.Single()));
+            Publish("AlertSvr", "ALERT", Pushed, gzip: true);
+            Assert.Equal(Id, Get(Assert.IsType<OfrWninfTbl>(Body(got.Single()))));
         }
 
         [Fact]
@@ -90,37 +91,40 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = Echo("AdminSvr");
             var dal = new SystemMsgDALServer();
-            Assert.NotNull(dal.SearchSystemMsg(new SystemMessageReq()).Body);
-            Assert.NotNull(dal.UpdateSystemMsg(new SystemMessageReq()).Body);
-            Assert.NotNull(dal.BatchUpdateSystemMsg(new TBatchMsgReq()).Body);
+            Assert.Equal(Id, Get(dal.SearchSystemMsg(Set(new SystemMessageReq())).Body));
+            Assert.Equal(Id, Get(dal.UpdateSystemMsg(Set(new SystemMessageReq())).Body));
+            Assert.Equal(Id, Get(dal.BatchUpdateSystemMsg(Set(new TBatchMsgReq())).Body));
             Assert.Equal("pingo.a.s,pingo.a.u,pingo.a.u", Topics(requests));
+            Carried(requests);
 
             var got = Capture(dal);
             dal.SubScribeAdmin();
-            Publish("AdminSvr", "pingo.sysMessage.all", "{}");
+            Publish("AdminSvr", "pingo.sysMessage.all", Pushed);
             dal.UnSubScribeAdmin();
             Publish("AdminSvr", "pingo.sysMessage.all", "{}");
             dal.SubScribe();
-            Publish("AdminSvr", "pingo.sysMessage.trader1", "{}");
+            Publish("AdminSvr", "pingo.sysMessage.trader1", Pushed);
             dal.UnSubScribe();
             Publish("AdminSvr", "pingo.sysMessage.trader1", "{}");
             Assert.Equal(2, got.Count);
-            Assert.All(got, o => Assert.IsType<TTbookSystemMessage>(Body(o)));
+            Assert.All(got, o => Assert.Equal(Id, Get(Assert.IsType<TTbookSystemMessage>(Body(o)))));
         }
 
         [Fact]
         public void Job05_CalendarAnswersAreCachedAndDatesAsked()
         {
             var requests = Serve("AdminSvr", r => r.Destination == "pingo.calendar"
-                ? JsonConvert.SerializeObject(new CalendarResult { Code = "T" + Json(r)["term"] })
+                ? JsonConvert.SerializeObject(new { Code = "T" + Json(r)["term"], id = Json(r)["id"] })
                 : Paras(r));
             var dal = new AdminSvrDALServer();
             Assert.NotNull(dal.CallSimTradeDate());
-            Assert.Equal("T1M", dal.AdvanceDate(new CalendarReq { term = "1M" }).Code);
-            Assert.Equal("T1M", dal.AdvanceDate(new CalendarReq { term = "1M" }).Code);
+            var date = dal.AdvanceDate(Set(new CalendarReq { term = "1M" }));
+            Assert.Equal("T1M", date.Code);
+            Assert.Equal(Id, Get(date));
+            Assert.Equal("T1M", dal.AdvanceDate(Set(new CalendarReq { term = "1M" })).Code);
             Assert.Equal("0010", dal.AdvanceDate(new CalendarReq { term = "" }).Code);
             Assert.NotNull(dal.BatchAdvanceDate(new List<BatchCalendarReq> { new BatchCalendarReq() }));
-            Assert.NotNull(dal.IsHoliday(new HolidayReq()));
+            Assert.Equal(Id, Get(dal.IsHoliday(Set(new HolidayReq()))));
             dal.GetMaturityDate(new MaturityDateReq());
             dal.GetSettlementDateByMaturityDate(new MaturityDateReq());
             Assert.Equal("pom.tradedate,pingo.calendar,pingo.maturitydate,pingo.isholiday,pingo.getDate,pingo.getDate", Topics(requests));
@@ -137,10 +141,10 @@ namespace Ats.DAL.CEDA.Tests
             var got = Capture(dal);
             dal.SubScribeAdmin(new[] { "pingo.urgent" });
             dal.SubScribe(new[] { "pingo.urgent2" });
-            Publish("AdminSvr", "pingo.urgent", "{}");
+            Publish("AdminSvr", "pingo.urgent", Pushed);
             Publish("AdminSvr", "pingo.urgent2", "{}");
             Assert.Equal(2, orders.Count);
-            Assert.IsType<YmAnnouncement>(Body(orders[0]));
+            Assert.Equal(Id, Get(Assert.IsType<YmAnnouncement>(Body(orders[0]))));
             Assert.Equal("20261214 09:30:00", ((AtsMsg<object>)got[1]).Header.SendTime);
         }
 
@@ -173,9 +177,9 @@ namespace Ats.DAL.CEDA.Tests
         [Fact]
         public void Job08_RfqGoesToTickTopicAndSnapshotsArePushed()
         {
-            var requests = Serve("ApsSvr", r => JsonConvert.SerializeObject(new { count = JArray.Parse(Paras(r)).Count }));
+            var requests = Serve("ApsSvr", r => JsonConvert.SerializeObject(new { count = JArray.Parse(Paras(r)).Count, id = JArray.Parse(Paras(r))[0]["id"] }));
             var dal = new APSDALServer { SvrId = "ApsSvr", MsgSerializerType = MsgSerializerType.JSON };
-            Assert.NotNull(dal.RFQ(new List<Rn.MarketDataRequest> { new Rn.MarketDataRequest() }).Body);
+            Assert.Equal(Id, Get(dal.RFQ(new List<Rn.MarketDataRequest> { Set(new Rn.MarketDataRequest()) }).Body));
             var sent = requests.Single();
             Assert.Equal("rn.aps.tick", sent.Destination);
             Assert.Equal("JSON", sent.MessageBody.getString(4));
@@ -183,8 +187,8 @@ namespace Ats.DAL.CEDA.Tests
 
             var got = Capture(dal);
             dal.SubScribeAPS(new[] { "rn.aps.md" });
-            Publish("ApsSvr", "rn.aps.md", "{}");
-            Assert.IsType<Rn.MarketDataSnapshotFullRefresh>(Body(got.Single()));
+            Publish("ApsSvr", "rn.aps.md", Pushed);
+            Assert.Equal(Id, Get(Assert.IsType<Rn.MarketDataSnapshotFullRefresh>(Body(got.Single()))));
         }
 
         [Fact]
@@ -192,20 +196,22 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = Echo("AlgoSvr");
             var dal = new ALGODALServer { SvrId = "AlgoSvr" };
-            dal.Open(new Rn.NewOrderSingle());
-            dal.Replace(new Rn.NewOrderSingle());
-            Assert.NotNull(dal.Cancel(new Rn.NewOrderSingle()).Body);
+            dal.Open(Set(new Rn.NewOrderSingle()));
+            dal.Replace(Set(new Rn.NewOrderSingle()));
+            Assert.Equal(Id, Get(dal.Cancel(Set(new Rn.NewOrderSingle())).Body));
             Assert.Equal("rn.algo.o.n,rn.algo.o.r,rn.algo.o.c", Topics(requests));
+            Carried(requests);
 
             var got = Capture(dal);
             var rejects = new List<object>();
             dal.OnDALOrderCancelReject += rejects.Add;
             dal.SubScribeALGO(new[] { "rn.algo.s.1", "rn.algo.v.1", "rn.algo.e.1", "rn.algo.c" });
             foreach (string topic in new[] { "rn.algo.s.1", "rn.algo.v.1", "rn.algo.e.1" })
-                Publish("AlgoSvr", topic, "{}");
-            Publish("AlgoSvr", "rn.algo.c", "{}");
+                Publish("AlgoSvr", topic, Pushed);
+            Publish("AlgoSvr", "rn.algo.c", Pushed);
             Assert.Equal(new[] { "s", "v", "e" }, got.Take(3).Select(o => ((Rn.ExecutionReport)Body(o)).StandardHeader.MsgType));
-            Assert.IsType<Rn.OrderCancelReject>(Body(rejects.Single()));
+            Assert.Equal(Id, Get(Body(got[0])));
+            Assert.Equal(Id, Get(Assert.IsType<Rn.OrderCancelReject>(Body(rejects.Single()))));
         }
 
         [Fact]
@@ -213,16 +219,17 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = Echo("BilSvr");
             var dal = new BilateralOrderSvrDALServer { SvrId = "BilSvr" };
-            Assert.IsType<QuoteStatusReport>(dal.commonReq(new QuoteStatusReport()).Body);
-            dal.submit(new QuoteRequest());
-            dal.submitUpdate(new ExecutionReport());
-            Assert.IsType<Quote>(dal.replyPrice(new Quote()).Body);
-            dal.acceptDeal(new QuoteResponse());
-            dal.confirmDeal(new QuoteStatusReport());
-            dal.OrderWithDraw(new QuoteStatusReport());
-            dal.TakerReject(new QuoteStatusReport());
-            dal.MakerReject(new QuoteStatusReport());
-            dal.submitInput(new QuoteRequest());
+            Assert.Equal(Id, Get(Assert.IsType<QuoteStatusReport>(dal.commonReq(Set(new QuoteStatusReport())).Body)));
+            dal.submit(Set(new QuoteRequest()));
+            dal.submitUpdate(Set(new ExecutionReport()));
+            Assert.Equal(Id, Get(Assert.IsType<Quote>(dal.replyPrice(Set(new Quote())).Body)));
+            dal.acceptDeal(Set(new QuoteResponse()));
+            dal.confirmDeal(Set(new QuoteStatusReport()));
+            dal.OrderWithDraw(Set(new QuoteStatusReport()));
+            dal.TakerReject(Set(new QuoteStatusReport()));
+            dal.MakerReject(Set(new QuoteStatusReport()));
+            dal.submitInput(Set(new QuoteRequest()));
+            Carried(requests);
             Assert.Equal(string.Join(",", Enumerable.Repeat("YK.ORDER.S1", 9)) + ",YK.ORDERMNU", Topics(requests));
             Assert.Equal("AI,R,8,S,AJ,AI,AI,AI,AI,R", string.Join(",", requests.Select(r => r.MessageBody.getString(13))));
 
@@ -230,9 +237,10 @@ namespace Ats.DAL.CEDA.Tests
             dal.DALBilOrder += orders.Add;
             dal.SubScribeBilateralOrderSvr(new[] { "YK.PUSH" });
             foreach (BaseBusiness push in new BaseBusiness[] { new QuoteStatusReport(), new QuoteRequest(), new Quote(), new QuoteResponse(), new ExecutionReport(), new NewOrderList() })
-                Publish("BilSvr", "YK.PUSH", JsonConvert.SerializeObject(push));
+                Publish("BilSvr", "YK.PUSH", JsonConvert.SerializeObject(Set(push)));
             Assert.Equal(new[] { typeof(QuoteStatusReport), typeof(QuoteRequest), typeof(Quote), typeof(QuoteResponse), typeof(ExecutionReport), typeof(BaseBusiness) },
                 orders.Select(o => Body(o).GetType()));
+            Assert.All(orders, o => Assert.Equal(Id, Get(Body(o))));
         }
 
         [Fact]
@@ -242,8 +250,8 @@ namespace Ats.DAL.CEDA.Tests
             var orders = new List<object>();
             dal.DALBilOrder += orders.Add;
             dal.SubScribeBilateralOrderSvr(new[] { "YK.MNU" });
-            Publish("BilMnuSvr", "YK.MNU", JsonConvert.SerializeObject(new QuoteResponse()));
-            Assert.IsType<QuoteResponse>(Body(orders.Single()));
+            Publish("BilMnuSvr", "YK.MNU", JsonConvert.SerializeObject(Set(new QuoteResponse())));
+            Assert.Equal(Id, Get(Assert.IsType<QuoteResponse>(Body(orders.Single()))));
         }
 
         [Fact]
@@ -251,11 +259,12 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = Echo("CashSvr");
             var dal = new CashSvrDALServer();
-            Assert.NotNull(dal.ModifyPosting(new CashData()).Body);
+            Assert.Equal(Id, Get(dal.ModifyPosting(Set(new CashData())).Body));
             Assert.NotNull(dal.ModifyPosting(new Dictionary<string, object> { { "amount", 5 } }).Body);
             Assert.NotNull(dal.BatchPosting(new Dictionary<string, object>()).Body);
             Assert.Equal("YM.BKCASH,YM.POSTINGMNU,YM.POSTINGBATCH", Topics(requests));
             Assert.Equal(5, (int)Json(requests[1])["amount"]);
+            Carried(requests.Take(1));
         }
 
         [Fact]
@@ -264,11 +273,12 @@ namespace Ats.DAL.CEDA.Tests
             var signing = Echo("CCBSvr");
             var execution = Echo("CcbExec");
             var dal = new CCBSvrDALServer { SvrId = "CcbExec" };
-            Assert.NotNull(dal.SignLoadRequest(new Ats.Model.CCBSvr.SignLoadRequest()).Body);
-            dal.SignCtlRequest(new Ats.Model.CCBSvr.SignCtlRequest());
-            dal.SignDealRequest(new Ats.Model.CCBSvr.SignRequest());
-            dal.SignRefRequest(new Ats.Model.CCBSvr.SignRequest());
-            Assert.NotNull(dal.SecretKeySync(new Ats.Model.CCBSvr.SignRequest()).Body);
+            Assert.Equal(Id, Get(dal.SignLoadRequest(Set(new Ats.Model.CCBSvr.SignLoadRequest())).Body));
+            dal.SignCtlRequest(Set(new Ats.Model.CCBSvr.SignCtlRequest()));
+            dal.SignDealRequest(Set(new Ats.Model.CCBSvr.SignRequest()));
+            dal.SignRefRequest(Set(new Ats.Model.CCBSvr.SignRequest()));
+            Assert.Equal(Id, Get(dal.SecretKeySync(Set(new Ats.Model.CCBSvr.SignRequest())).Body));
+            Carried(signing);
             Assert.NotNull(dal.Execution("YM.CCBSVR.EXEC", new { order = 1 }).Body);
             Assert.Equal("YM.CCBSVR.SIGNCTLQRY,YM.CCBSVR.SIGNCTL,YM.CCBSVR.SIGN,YM.CCBSVR.SIGNQRY,YM.CCBSVR.SYNCKEY", Topics(signing));
             Assert.Equal("YM.CCBSVR.EXEC", execution.Single().Destination);
@@ -279,13 +289,15 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = Echo("CrossSvr");
             var dal = new CrossingOrderSvrDALServer { SvrId = "CrossSvr" };
-            Assert.IsType<ExecutionReport>(dal.SendBigInquiry(new ExecutionReport()).Body);
-            var order = new NewOrderSingle();
+            Assert.Equal(Id, Get(Assert.IsType<ExecutionReport>(dal.SendBigInquiry(Set(new ExecutionReport())).Body)));
+            var order = Set(new NewOrderSingle());
             dal.Open(order);
             dal.Close(order);
-            dal.Cancel(new OrderCancelReplaceRequest());
-            Assert.NotNull(dal.ModifyPricingOrders(new NewOrderList()).Body);
+            dal.Cancel(Set(new OrderCancelReplaceRequest()));
+            Assert.Equal(Id, Get(dal.ModifyPricingOrders(Set(new NewOrderList())).Body));
             Assert.Equal("YM.ORDERS.T1,YM.ORDERS.T1,YM.ORDERS.T1,YM.ORDERS.T1,YM.P.A100", Topics(requests));
+            Assert.Equal("8,D,D,G,E", string.Join(",", requests.Select(r => r.MessageBody.getString(13))));
+            Carried(requests);
             Assert.Equal((int)OpenCloseType.OPEN, (int)Json(requests[1])["OpenCloseType"]);
             Assert.Equal(OpenCloseType.CLOSE, order.OpenCloseType);
 
@@ -293,10 +305,10 @@ namespace Ats.DAL.CEDA.Tests
             var pricing = new List<object>();
             dal.OnDALPricingOrder += pricing.Add;
             dal.SubScribeCrossingOrderSvr(new[] { "YM.P.A100", "YM.ORDERS.T1" });
-            Publish("CrossSvr", "YM.P.A100", "{}");
-            Publish("CrossSvr", "YM.ORDERS.T1", "{}");
-            Assert.IsType<ListStatus>(Body(pricing.Single()));
-            Assert.IsType<ExecutionReport>(Body(got[1]));
+            Publish("CrossSvr", "YM.P.A100", Pushed);
+            Publish("CrossSvr", "YM.ORDERS.T1", Pushed);
+            Assert.Equal(Id, Get(Assert.IsType<ListStatus>(Body(pricing.Single()))));
+            Assert.Equal(Id, Get(Assert.IsType<ExecutionReport>(Body(got[1]))));
         }
 
         [Fact]
@@ -305,22 +317,22 @@ namespace Ats.DAL.CEDA.Tests
             var dal = new OpenCloseSvrDALServer { SvrId = "OpenCloseSvr" };
             var got = Capture(dal);
             dal.SubScribeOpenClose(new[] { "YM.OC" });
-            Publish("OpenCloseSvr", "YM.OC", "{}");
-            Assert.IsType<YmOpenClose>(Body(got.Single()));
+            Publish("OpenCloseSvr", "YM.OC", Pushed);
+            Assert.Equal(Id, Get(Assert.IsType<YmOpenClose>(Body(got.Single()))));
         }
 
         [Fact]
         public void Job16_CustomerAndAccountInfo()
         {
-            var requests = Serve("CustSvr", r => (string)Json(r)["CustNo"] == "C1" ? "{\"Code\":\"0000\",\"Data\":{}}" : "{\"Code\":\"0404\",\"Data\":{}}");
+            var requests = Serve("CustSvr", r => (string)Json(r)["CustNo"] == "C1" ? "{\"Code\":\"0000\",\"Data\":" + Pushed + "}" : "{\"Code\":\"0404\",\"Data\":{}}");
             var dal = new CustInfoDALServer { SvrId = "CustSvr" };
-            Assert.NotNull(dal.RequestCustInfoData("C1", "B1"));
+            Assert.Equal(Id, Get(dal.RequestCustInfoData("C1", "B1")));
             Assert.Null(dal.RequestCustInfoData("C2", "B1"));
-            Assert.NotNull(dal.RequestAcctInfoData("C1", "B1"));
+            Assert.Equal(Id, Get(dal.RequestAcctInfoData("C1", "B1")));
             Assert.Null(dal.RequestAcctInfoData("C2", "B1"));
             Assert.Equal("Cust,Cust,Acct,Acct", string.Join(",", requests.Select(r => (string)Json(r)["ReqType"])));
             Serve("CustSvr", Paras);
-            Assert.NotNull(dal.ReqCustInfo(new CustInfoRequest()).Body);
+            Assert.Equal(Id, Get(dal.ReqCustInfo(Set(new CustInfoRequest())).Body));
         }
 
         [Fact]
@@ -328,15 +340,16 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = Echo("CustSvr");
             var dal = new CustInfoDALServer { SvrId = "CustSvr" };
-            Assert.NotNull(dal.ReqMoneyInout(new MoneyInoutRequest()).Body);
-            Assert.NotNull(dal.ReqYSMoneyInout(new MoneyInoutRequest()).Body);
-            Assert.NotNull(dal.ReqCustInfoBank(new CustInfoRequest()).Body);
-            Assert.NotNull(dal.ReqInResult(new MoneyInRequest()).Body);
-            Assert.NotNull(dal.ReqOutResult(new MoneyOutRequest()).Body);
-            Assert.NotNull(dal.ReqMarginIn(new MarginInRequest()).Body);
-            Assert.NotNull(dal.ReqMarginOut(new MarginOutRequest()).Body);
-            Assert.NotNull(dal.ReqStatusInfo(new StatusQueryRequest()).Body);
+            Assert.Equal(Id, Get(dal.ReqMoneyInout(Set(new MoneyInoutRequest())).Body));
+            Assert.Equal(Id, Get(dal.ReqYSMoneyInout(Set(new MoneyInoutRequest())).Body));
+            Assert.Equal(Id, Get(dal.ReqCustInfoBank(Set(new CustInfoRequest())).Body));
+            Assert.Equal(Id, Get(dal.ReqInResult(Set(new MoneyInRequest())).Body));
+            Assert.Equal(Id, Get(dal.ReqOutResult(Set(new MoneyOutRequest())).Body));
+            Assert.Equal(Id, Get(dal.ReqMarginIn(Set(new MarginInRequest())).Body));
+            Assert.Equal(Id, Get(dal.ReqMarginOut(Set(new MarginOutRequest())).Body));
+            Assert.Equal(Id, Get(dal.ReqStatusInfo(Set(new StatusQueryRequest())).Body));
             Assert.Equal(8, requests.Count(r => r.Destination == "ATS.EXTERNALINTERFACE.MONEYINOUT"));
+            Carried(requests);
         }
 
         [Fact]
@@ -355,9 +368,9 @@ namespace Ats.DAL.CEDA.Tests
             var dal = new DisPositionDALServer { SvrId = "PosSvr" };
             var got = Capture(dal);
             dal.SubScribePricing(new[] { "POS" });
-            Publish("PosSvr", "POS", MsgHelper.Serializer(new LoanfoldposVO(), MsgSerializerType.ATSFEED), "ATSFEED");
+            Publish("PosSvr", "POS", MsgHelper.Serializer(Set(new LoanfoldposVO()), MsgSerializerType.ATSFEED), "ATSFEED");
             Publish("PosSvr", "POS", "{}", "JSON");
-            Assert.IsType<LoanfoldposVO>(Body(got[0]));
+            Assert.Equal(Id, Get(Assert.IsType<LoanfoldposVO>(Body(got[0]))));
             Assert.Null(Body(got[1]));
         }
 
@@ -366,13 +379,14 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = Echo("GarlaSvr");
             var dal = new GarlaLinSvrDALServer { SvrId = "GarlaSvr" };
-            Assert.IsType<Back>(dal.Operation(new StlTask()).Body);
+            Assert.Equal(Id, Get(Assert.IsType<Back>(dal.Operation(Set(new StlTask())).Body)));
             Assert.Equal("YM.Y.S.T", requests.Single().Destination);
+            Carried(requests);
 
             var got = Capture(dal);
             dal.SubScribeSettlementSvr(new[] { "YM.Y.S.C" });
-            Publish("GarlaSvr", "YM.Y.S.C", "{}");
-            Assert.IsType<YeeStlTaskControl>(Body(got.Single()));
+            Publish("GarlaSvr", "YM.Y.S.C", Pushed);
+            Assert.Equal(Id, Get(Assert.IsType<YeeStlTaskControl>(Body(got.Single()))));
         }
 
         [Fact]
@@ -381,14 +395,15 @@ namespace Ats.DAL.CEDA.Tests
             var margin = Echo("MarginSvr");
             var cash = Echo("CashSvr");
             var dal = new MarginSvrDALServer { SvrId = "MarginSvr" };
-            Assert.NotNull(dal.reqQuotaBalance(new ResqClientaccountbalance()).Body);
-            dal.reqClientBalance(new ResqClientaccountbalance());
-            dal.reqYgPosting(new YgPostingReqest());
-            dal.ReqMarginTrial(new YgMarginTrialRequest());
-            dal.SendExCredit(new YgClientFxPara());
-            dal.ReqAccountConvert(new YgAccountConvertRequest());
-            dal.ASystemIOMoney(new InOutMoneyRequest());
-            Assert.NotNull(dal.ModifyInventory(new YmInventory()).Body);
+            Assert.Equal(Id, Get(dal.reqQuotaBalance(Set(new ResqClientaccountbalance())).Body));
+            dal.reqClientBalance(Set(new ResqClientaccountbalance()));
+            dal.reqYgPosting(Set(new YgPostingReqest()));
+            dal.ReqMarginTrial(Set(new YgMarginTrialRequest()));
+            dal.SendExCredit(Set(new YgClientFxPara()));
+            dal.ReqAccountConvert(Set(new YgAccountConvertRequest()));
+            dal.ASystemIOMoney(Set(new InOutMoneyRequest()));
+            Assert.Equal(Id, Get(dal.ModifyInventory(Set(new YmInventory())).Body));
+            Carried(margin);
             Assert.NotNull(dal.ModifyPosting(new Dictionary<string, object>()).Body);
             Assert.Equal("YG.ACCOUNTBALANCE,YG.CLIENTACCOUNTBALANCE,YG.POSTING,YG.MARGINTRIAL,YG.FXEXCREDIT,YG.ACCOUNTCONVERT,YG.CASH,YM.INVENTORY.T1", Topics(margin));
             Assert.Equal("YM.POSTINGMNU", cash.Single().Destination);
@@ -407,22 +422,23 @@ namespace Ats.DAL.CEDA.Tests
             dal.OnCaBalanceInfo += balances.Add;
             string[] topics = { "YM.INVENTORY.T1", "YG.ACCOUNTBALANCE.A1", "YG.CLIENTACCOUNTBALANCE.A1", "YM.MARGIN.A1" };
             dal.SubScribeMargin(topics);
-            Publish("MarginPushSvr", topics[0], "{}");
-            Publish("MarginPushSvr", topics[1], "{}");
-            Publish("MarginPushSvr", topics[2], "[{},{}]");
-            Publish("MarginPushSvr", topics[3], "{}");
-            Assert.IsType<YmStock>(Body(inventory.Single()));
-            Assert.Single(limits);
+            Publish("MarginPushSvr", topics[0], Pushed);
+            Publish("MarginPushSvr", topics[1], Pushed);
+            Publish("MarginPushSvr", topics[2], "[" + Pushed + ",{}]");
+            Publish("MarginPushSvr", topics[3], Pushed);
+            Assert.Equal(Id, Get(Assert.IsType<YmStock>(Body(inventory.Single()))));
+            Assert.Equal(Id, Get(limits.Single()));
             Assert.Equal(2, balances.Single().Count);
-            Assert.IsType<YmMargin>(Body(got[3]));
+            Assert.Equal(Id, Get(balances.Single()[0]));
+            Assert.Equal(Id, Get(Assert.IsType<YmMargin>(Body(got[3]))));
         }
 
         [Fact]
         public void Job23_RateModifiersForOwnAndOtherUsers()
         {
-            var requests = Serve("ModSvr", r => "{}");
+            var requests = Serve("ModSvr", r => Pushed);
             var dal = new ModifierDALServer { SvrId = "ModSvr" };
-            Assert.IsType<ModifierPo>(dal.reqModifier().Body);
+            Assert.Equal(Id, Get(Assert.IsType<ModifierPo>(dal.reqModifier().Body)));
             dal.reqModifierByUser("bob");
             Assert.Equal("ats.yukon.admin.modifiers.trader1.SH,ats.yukon.admin.modifiers.bob.SH", Topics(requests));
 
@@ -431,9 +447,9 @@ namespace Ats.DAL.CEDA.Tests
             dal.DALModifier += own.Add;
             dal.DALModifier2 += others.Add;
             dal.SubScribeModifier(new[] { "ats.yukon.admin.modifiers.trader1.SH", "ats.yukon.admin.modifiers.bob.SH" });
-            Publish("ModSvr", "ats.yukon.admin.modifiers.trader1.SH", "[{}]");
+            Publish("ModSvr", "ats.yukon.admin.modifiers.trader1.SH", "[" + Pushed + "]");
             Publish("ModSvr", "ats.yukon.admin.modifiers.bob.SH", "[{},{}]");
-            Assert.Single((List<RateModifier>)Body(own.Single()));
+            Assert.Equal(Id, Get(Assert.Single((List<RateModifier>)Body(own.Single()))));
             Assert.Equal(2, ((List<RateModifier>)Body(others.Single())).Count);
         }
     }

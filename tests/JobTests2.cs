@@ -64,12 +64,13 @@ namespace Ats.DAL.CEDA.Tests
         {
             var pricing = Echo("OptPricingSvr");
             var xs = Echo("OptXsSvr");
-            Assert.IsType<TrialPricing>(new OptPricingSvrDALServer().CallPricing2(new TrialPricing()).Body);
+            Assert.Equal(Id, Get(Assert.IsType<TrialPricing>(new OptPricingSvrDALServer().CallPricing2(Set(new TrialPricing())).Body)));
             var dal = new OptXsSvrDALServer();
-            Assert.IsType<StructureDataPo>(dal.CallPricing(new StructureDataPo()).Body);
-            Assert.IsType<StructureDataPo>(dal.CallPricingFirst(new StructureFirstPo()).Body);
+            Assert.Equal(Id, Get(Assert.IsType<StructureDataPo>(dal.CallPricing(Set(new StructureDataPo())).Body)));
+            Assert.Equal(Id, Get(Assert.IsType<StructureDataPo>(dal.CallPricingFirst(Set(new StructureFirstPo())).Body)));
             Assert.Equal("ATS.OPTPRICINGSVR.PRICING2", pricing.Single().Destination);
             Assert.Equal("ATS.OPTXSSVR.PRICING,ATS.OPTXSSVR.PRICING", Topics(xs));
+            Carried(pricing.Concat(xs));
         }
 
         [Fact]
@@ -77,20 +78,21 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = Echo("OptionBtSvr");
             var dal = new OptionBtSvrDALService();
-            Assert.NotNull(dal.CallSettingQuery(new RequestSettingQuery()).Body);
-            Assert.NotNull(dal.CallSettingUpdate(new RequestSettingUpdate { Operation = "Query" }).Body);
-            Assert.IsType<OptionCTRLModel>(dal.CallCTRL(new OptionCTRLModel()).Body);
-            Assert.NotNull(dal.CallBtResult(new RequestBtResult()).Body);
-            Assert.NotNull(dal.CallBtResultData(new RequestBtResultData()).Body);
+            Assert.Equal(Id, Get(dal.CallSettingQuery(Set(new RequestSettingQuery())).Body));
+            Assert.Equal(Id, Get(dal.CallSettingUpdate(Set(new RequestSettingUpdate { Operation = "Query" })).Body));
+            Assert.Equal(Id, Get(Assert.IsType<OptionCTRLModel>(dal.CallCTRL(Set(new OptionCTRLModel())).Body)));
+            Assert.Equal(Id, Get(dal.CallBtResult(Set(new RequestBtResult())).Body));
+            Assert.Equal(Id, Get(dal.CallBtResultData(Set(new RequestBtResultData())).Body));
+            Carried(requests);
             Assert.Equal("ATS.OPTIONBTSVR.SETTING,ATS.OPTIONBTSVR.SETTING,ATS.OPTIONBTSVR.CTRL,ATS.OPTIONBTSVR.BTRESULT,ATS.OPTIONBTSVR.BTRESULTDATA", Topics(requests));
             Assert.Equal("Query,Update", string.Join(",", requests.Take(2).Select(r => (string)Json(r)["Operation"])));
 
             var got = Capture(dal);
             dal.SubScribeCTRL();
-            Publish("OptionBtSvr", "ATS.OPTIONBTSVR.CTRL", "{}");
+            Publish("OptionBtSvr", "ATS.OPTIONBTSVR.CTRL", Pushed);
             dal.UnSubScribeCTRL();
             Publish("OptionBtSvr", "ATS.OPTIONBTSVR.CTRL", "{}");
-            Assert.IsType<OptionCTRLModel>(Body(got.Single()));
+            Assert.Equal(Id, Get(Assert.IsType<OptionCTRLModel>(Body(got.Single()))));
         }
 
         [Fact]
@@ -98,14 +100,15 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = ServeList("OptionSvr");
             var dal = new OptionSvrDALService();
-            Assert.Single(dal.ReqOptionSvr(new OptionModel.RequestOptionSvr()).Body);
+            Assert.Equal(Id, Get(Assert.Single(dal.ReqOptionSvr(Set(new OptionModel.RequestOptionSvr())).Body)));
             Assert.Equal("ATS.OPTIONSVR.OPTIONPOSITION", requests.Single().Destination);
 
             var got = Capture(dal);
             dal.SubScribe(new[] { "ATS.OPTIONSVR.POSITION", "ATS.ENTITY01.STP.DEALBLOTTER" });
-            Publish("OptionSvr", "ATS.OPTIONSVR.POSITION", "[{},{}]");
+            Publish("OptionSvr", "ATS.OPTIONSVR.POSITION", "[" + Pushed + ",{}]");
             Publish("OptionSvr", "ATS.ENTITY01.STP.DEALBLOTTER", "[{}]");
             Assert.Equal(2, ((List<OptionModel.ResponseOptionSvr>)Body(got[0])).Count);
+            Assert.Equal(Id, Get(((List<OptionModel.ResponseOptionSvr>)Body(got[0]))[0]));
             Assert.Null(Body(got[1]));
         }
 
@@ -114,27 +117,29 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = Serve("PabSvr", r => r.Destination.StartsWith("YM.PABCASH.")
                 ? JsonConvert.SerializeObject(new { balance = 100 + (int)Json(r)["amount"] })
-                : "{}");
+                : Paras(r));
             var dal = new PABServerDALServer { SvrId = "PabSvr" };
             Assert.Equal(130L, dal.reqAmount(new Dictionary<string, object> { { "amount", 30 } }).Body["balance"]);
-            Assert.IsType<SigInRep>(dal.reqSign(new ReqSign()).Body);
+            Assert.Equal(Id, Get(Assert.IsType<SigInRep>(dal.reqSign(Set(new ReqSign())).Body)));
             Assert.Equal("YM.PABCASH.T1,YM.PABSVR.CHECKINOUT", Topics(requests));
         }
 
         [Fact]
         public void Job28_PositionWarningsForThisLocation()
         {
-            var requests = Serve("WarnSvr", r => (string)Json(r)["Location"] == "SH" ? "{\"Code\":\"0000\",\"Data\":[{},{}]}" : "{\"Code\":\"0001\"}");
+            var requests = Serve("WarnSvr", r => (string)Json(r)["Location"] == "SH" ? "{\"Code\":\"0000\",\"Data\":[" + Pushed + ",{}]}" : "{\"Code\":\"0001\"}");
             var dal = new PositionWarningDALServer { SvrId = "WarnSvr" };
-            Assert.Equal(2, dal.RequestInitialData().Count);
+            var initial = dal.RequestInitialData();
+            Assert.Equal(2, initial.Count);
+            Assert.Equal(Id, Get(initial[0]));
             Atf.Pingo.Utils.Constants.LocalParams.LOCATION_PARAM = "BJ";
             Assert.Empty(dal.RequestInitialData());
             Assert.Equal("ATS.POSITIONWARNING", requests[0].Destination);
 
             var got = Capture(dal);
             dal.SubscribePositionWarningSvr(new[] { "ATS.POSITIONWARNING.PUSH" });
-            Publish("WarnSvr", "ATS.POSITIONWARNING.PUSH", "{}", gzip: true);
-            Assert.IsType<PositionMonitorEntity>(Body(got.Single()));
+            Publish("WarnSvr", "ATS.POSITIONWARNING.PUSH", Pushed, gzip: true);
+            Assert.Equal(Id, Get(Assert.IsType<PositionMonitorEntity>(Body(got.Single()))));
         }
 
         [Fact]
@@ -142,15 +147,16 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = Echo("PPSvr");
             var dal = new PPSvrDALServer { SvrId = "PPSvr" };
-            Assert.IsType<RespBank>(dal.reqAddCard(new ResqBank()).Body);
-            Assert.IsType<RespSelect>(dal.reqSelectCard(new ResqSelect()).Body);
-            dal.reqAlterCard(new ResqAlter());
-            dal.reqDeleteCard(new ResqDelete());
-            dal.reqIntoGold(new ResqIntoGold());
-            dal.reqGold(new ResqGold());
-            dal.reqApprove(new ResqApprove());
-            Assert.IsType<RespFeeAmount>(dal.reqFeeAmount(new ResqFeeAmount()).Body);
-            Assert.IsType<YgFeeTrialRequest>(dal.ReqFeeTrial(new YgFeeTrialRequest()).Body);
+            Assert.Equal(Id, Get(Assert.IsType<RespBank>(dal.reqAddCard(Set(new ResqBank())).Body)));
+            Assert.Equal(Id, Get(Assert.IsType<RespSelect>(dal.reqSelectCard(Set(new ResqSelect())).Body)));
+            dal.reqAlterCard(Set(new ResqAlter()));
+            dal.reqDeleteCard(Set(new ResqDelete()));
+            dal.reqIntoGold(Set(new ResqIntoGold()));
+            dal.reqGold(Set(new ResqGold()));
+            dal.reqApprove(Set(new ResqApprove()));
+            Assert.Equal(Id, Get(Assert.IsType<RespFeeAmount>(dal.reqFeeAmount(Set(new ResqFeeAmount())).Body)));
+            Assert.Equal(Id, Get(Assert.IsType<YgFeeTrialRequest>(dal.ReqFeeTrial(Set(new YgFeeTrialRequest())).Body)));
+            Carried(requests);
             Assert.Equal("YM.P.B.A,YM.P.B.F,YM.P.B.D,YM.P.B.U,YM.P.B.I,YM.P.B.O,YM.P.O.I,YM.P.O.I,YG_FEETRIAL", Topics(requests));
         }
 
@@ -170,8 +176,9 @@ namespace Ats.DAL.CEDA.Tests
         public void Job31_CasPricing()
         {
             var requests = Echo("CasSvr");
-            Assert.IsType<TRFXOResult>(new CasSvrDALServer { SvrId = "CasSvr" }.RequestPricing(new TRFXOParam()).Body);
+            Assert.Equal(Id, Get(Assert.IsType<TRFXOResult>(new CasSvrDALServer { SvrId = "CasSvr" }.RequestPricing(Set(new TRFXOParam())).Body)));
             Assert.Equal("CASSVR.PRICING.CMDTY", requests.Single().Destination);
+            Carried(requests);
         }
 
         [Fact]
@@ -179,11 +186,13 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = Serve("PeSvr", r => r.Destination == "PESVR.PRICING.R" ? Paras(r) : "[" + Paras(r) + "]");
             var dal = new PsSvrDALServer { SvrId = "PeSvr" };
-            Assert.Single(dal.RequestSwapCurve(new SwapCurveRequest()).Body);
-            Assert.Single(dal.RequestYieldCurve(new YieldCurveRequest()).Body);
-            Assert.Single(dal.RequestVolSurface(new VolSurfRequest()).Body);
-            Assert.IsType<TRFXOResult>(dal.RequestPricing(new TRFXOParam()).Body);
-            Assert.Equal("PESVR.MKT.R.SWP,PESVR.MKT.R.YLC,PESVR.MKT.R.FXVOL,PESVR.PRICING.R", Topics(requests));
+            Assert.Equal(Id, Get(Assert.Single(dal.RequestFunc(Set(new FuncRequest())).Body)));
+            Assert.Equal(Id, Get(Assert.Single(dal.RequestSwapCurve(Set(new SwapCurveRequest())).Body)));
+            Assert.Equal(Id, Get(Assert.Single(dal.RequestYieldCurve(Set(new YieldCurveRequest())).Body)));
+            Assert.Equal(Id, Get(Assert.Single(dal.RequestVolSurface(Set(new VolSurfRequest())).Body)));
+            Assert.Equal(Id, Get(Assert.IsType<TRFXOResult>(dal.RequestPricing(Set(new TRFXOParam())).Body)));
+            Assert.Equal("PESVR.FUNC.R,PESVR.MKT.R.SWP,PESVR.MKT.R.YLC,PESVR.MKT.R.FXVOL,PESVR.PRICING.R", Topics(requests));
+            Carried(requests);
         }
 
         [Fact]
@@ -191,26 +200,28 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = Serve("PriceSvr", r => r.Destination == "QUOTESPREAD.LAST" ? "[" + Paras(r) + "]" : Paras(r));
             var dal = new PricingDALServer { SvrId = "PriceSvr" };
-            Assert.IsType<OfrTempPntdifAdj>(dal.OfrTempPntdifAdj(new OfrTempPntdifAdj()).Body);
-            Assert.IsType<MnulOfr>(dal.MnulOfr(new MnulOfr()).Body);
-            Assert.IsType<RskPremPntdif>(dal.RskPremPntdif(new RskPremPntdif()).Body);
-            Assert.IsType<ScnApl>(dal.ScnApl(new ScnApl()).Body);
-            Assert.IsType<StatusAdj>(dal.StatusAdj(new StatusAdj()).Body);
-            Assert.Single(dal.GetOfrRates(new RParas()).Body);
+            Assert.Equal(Id, Get(Assert.IsType<OfrTempPntdifAdj>(dal.OfrTempPntdifAdj(Set(new OfrTempPntdifAdj())).Body)));
+            Assert.Equal(Id, Get(Assert.IsType<MnulOfr>(dal.MnulOfr(Set(new MnulOfr())).Body)));
+            Assert.Equal(Id, Get(Assert.IsType<RskPremPntdif>(dal.RskPremPntdif(Set(new RskPremPntdif())).Body)));
+            Assert.Equal(Id, Get(Assert.IsType<ScnApl>(dal.ScnApl(Set(new ScnApl())).Body)));
+            Assert.Equal(Id, Get(Assert.IsType<StatusAdj>(dal.StatusAdj(Set(new StatusAdj())).Body)));
+            Assert.Equal(Id, Get(Assert.Single(dal.GetOfrRates(Set(new RParas())).Body)));
+            Carried(requests);
             Assert.Equal("TEMP_PNTDIF,MNUL_OFR,RSK_PREM_PNTDIF,SCN_APL,FEED_STATUS,QUOTESPREAD.LAST", Topics(requests));
         }
 
         [Fact]
         public void Job34_PriceWarnings()
         {
-            var requests = Serve("PriceSvr", r => r.Destination == "WARNING.INIT" ? "[{}]" : r.Destination == "WARNING.MANUALCHECK" ? "{}" : "true");
+            var requests = Serve("PriceSvr", r => r.Destination == "WARNING.INIT" ? "[" + Paras(r) + "]" : r.Destination == "WARNING.MANUALCHECK" ? Paras(r) : "true");
             var dal = new PricingDALServer { SvrId = "PriceSvr" };
-            Assert.Single(dal.InitWarning(new WarningInit()).Body);
-            Assert.True(dal.Apply(new ApplyReqMsg()).Body);
-            Assert.True(dal.Reomve(new RemovePassReqMsg()).Body);
-            Assert.True(dal.Pass(new RemovePassReqMsg()).Body);
-            Assert.IsType<ReplyManualCheck>(dal.ManualCheck(new RequestManualCheck()).Body);
-            Assert.True(dal.ApplyPass(new ApplyReqMsg()).Body);
+            Assert.Equal(Id, Get(Assert.Single(dal.InitWarning(Set(new WarningInit())).Body)));
+            Assert.True(dal.Apply(Set(new ApplyReqMsg())).Body);
+            Assert.True(dal.Reomve(Set(new RemovePassReqMsg())).Body);
+            Assert.True(dal.Pass(Set(new RemovePassReqMsg())).Body);
+            Assert.Equal(Id, Get(Assert.IsType<ReplyManualCheck>(dal.ManualCheck(Set(new RequestManualCheck())).Body)));
+            Assert.True(dal.ApplyPass(Set(new ApplyReqMsg())).Body);
+            Carried(requests);
             Assert.Equal("WARNING.INIT,WARNING.MODIFYPARAM,WARNING.MODIFYRECORD,WARNING.MODIFYRECORD,WARNING.MANUALCHECK,WARNING.PASSPRICE", Topics(requests));
 
             var got = Capture(dal);
@@ -219,14 +230,14 @@ namespace Ats.DAL.CEDA.Tests
             dal.OnDALOfrWarning += warnings.Add;
             dal.OnDALStale += stale.Add;
             dal.SubScribePricing(new[] { "OFR.EURUSD", "WARNING.EURUSD", "STALEWARNING.EURUSD" });
-            Publish("PriceSvr", "OFR.EURUSD", "{}");
-            Publish("PriceSvr", "WARNING.EURUSD", "{}");
-            Publish("PriceSvr", "STALEWARNING.EURUSD", "{}");
-            Publish("PriceSvr", "OFR.EURUSD", MsgHelper.Serializer(new OfrRate(), MsgSerializerType.ATSFEED), "ATSFEED");
-            Assert.IsType<OfrRate>(Body(got[0]));
-            Assert.IsType<OfrWarnRcdtbl>(Body(warnings.Single()));
-            Assert.IsType<StaleWarning>(Body(stale.Single()));
-            Assert.IsType<OfrRate>(Body(got[3]));
+            Publish("PriceSvr", "OFR.EURUSD", Pushed);
+            Publish("PriceSvr", "WARNING.EURUSD", Pushed);
+            Publish("PriceSvr", "STALEWARNING.EURUSD", Pushed);
+            Publish("PriceSvr", "OFR.EURUSD", MsgHelper.Serializer(Set(new OfrRate()), MsgSerializerType.ATSFEED), "ATSFEED");
+            Assert.Equal(Id, Get(Assert.IsType<OfrRate>(Body(got[0]))));
+            Assert.Equal(Id, Get(Assert.IsType<OfrWarnRcdtbl>(Body(warnings.Single()))));
+            Assert.Equal(Id, Get(Assert.IsType<StaleWarning>(Body(stale.Single()))));
+            Assert.Equal(Id, Get(Assert.IsType<OfrRate>(Body(got[3]))));
         }
 
         [Fact]
@@ -234,14 +245,14 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = ServeList("CustomSvr");
             var dal = new CustomPricingDALServer { SvrId = "CustomSvr" };
-            Assert.Single(dal.InitCustomPrice(new CustomPriceParams()).Body);
+            Assert.Equal(Id, Get(Assert.Single(dal.InitCustomPrice(Set(new CustomPriceParams())).Body)));
             Assert.Equal("PBOX.LAST", requests.Single().Destination);
 
             var got = Capture(dal);
             dal.SubScribePricing(new[] { "PBOX.EURUSD" });
-            Publish("CustomSvr", "PBOX.EURUSD", "{}", "JSONLIST");
-            Publish("CustomSvr", "PBOX.EURUSD", MsgHelper.Serializer(new CustomPrice(), MsgSerializerType.ATSFEED), "ATSFEED");
-            Assert.All(got, o => Assert.IsType<CustomPrice>(Body(o)));
+            Publish("CustomSvr", "PBOX.EURUSD", Pushed, "JSONLIST");
+            Publish("CustomSvr", "PBOX.EURUSD", MsgHelper.Serializer(Set(new CustomPrice()), MsgSerializerType.ATSFEED), "ATSFEED");
+            Assert.All(got, o => Assert.Equal(Id, Get(Assert.IsType<CustomPrice>(Body(o)))));
             Assert.Equal(2, got.Count);
         }
 
@@ -250,15 +261,15 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = ServeList("ExtSvr");
             var dal = new RateExternalDALServer { SvrId = "ExtSvr" };
-            Assert.Single(dal.GetOfrRates(new RParas()).Body);
-            Assert.Single(dal.GetExDatePrice(new ExDatePriceParas()).Body);
+            Assert.Equal(Id, Get(Assert.Single(dal.GetOfrRates(Set(new RParas())).Body)));
+            Assert.Equal(Id, Get(Assert.Single(dal.GetExDatePrice(Set(new ExDatePriceParas())).Body)));
             Assert.Equal("EXTERNALQUOTE.LAST,QUOTE_FX", Topics(requests));
 
             var got = Capture(dal);
             dal.SubScribePricing(new[] { "EXT.EURUSD" });
-            Publish("ExtSvr", "EXT.EURUSD", "{}");
-            Publish("ExtSvr", "EXT.EURUSD", MsgHelper.Serializer(new ExtOfrPrice(), MsgSerializerType.ATSFEED), "ATSFEED");
-            Assert.Equal(2, got.Count(o => Body(o) is ExtOfrPrice));
+            Publish("ExtSvr", "EXT.EURUSD", Pushed);
+            Publish("ExtSvr", "EXT.EURUSD", MsgHelper.Serializer(Set(new ExtOfrPrice()), MsgSerializerType.ATSFEED), "ATSFEED");
+            Assert.Equal(2, got.Count(o => Body(o) is ExtOfrPrice && Id.Equals(Get(Body(o)))));
         }
 
         [Fact]
@@ -266,17 +277,17 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = Echo("LiveSvr");
             var dal = new PricingSvrDALServer { SvrId = "LiveSvr" };
-            Assert.IsType<TPricingorders>(dal.ModifyPricingOrders(new TPricingorders()).Body);
+            Assert.Equal(Id, Get(Assert.IsType<TPricingorders>(dal.ModifyPricingOrders(Set(new TPricingorders())).Body)));
             Assert.Equal("YM.P.A100", requests.Single().Destination);
 
             var got = Capture(dal);
             var orders = new List<object>();
             dal.OnDALPricingOrder += orders.Add;
             dal.SubScribePricing(new[] { "YM.P.A100", "PX.B.EURUSD" });
-            Publish("LiveSvr", "YM.P.A100", "{}");
+            Publish("LiveSvr", "YM.P.A100", Pushed);
             Publish("LiveSvr", "PX.B.EURUSD", JsonConvert.SerializeObject(new MarketDataIncrementalRefresh { SecurityID = "EURUSD=B" }));
             Publish("LiveSvr", "PX.B.EURUSD", JsonConvert.SerializeObject(new MarketDataSnapshotFullRefresh { SecurityID = "USDJPY=B" }));
-            Assert.IsType<TPricingorders>(Body(orders.Single()));
+            Assert.Equal(Id, Get(Assert.IsType<TPricingorders>(Body(orders.Single()))));
             Assert.Equal("EURUSD", ((MarketDataIncrementalRefresh)Body(got[1])).Symbol);
             Assert.Equal("USDJPY", ((MarketDataSnapshotFullRefresh)Body(got[2])).Symbol);
         }
@@ -302,8 +313,8 @@ namespace Ats.DAL.CEDA.Tests
             var dal = new QuoteSvrDALServer();
             var got = Capture(dal);
             dal.SubScribe(new[] { "QUOTESVR.STATUS" });
-            Publish("QuoteSvr", "QUOTESVR.STATUS", "{}", gzip: true);
-            Assert.IsType<QuoteSvrStatusPo>(Body(got.Single()));
+            Publish("QuoteSvr", "QUOTESVR.STATUS", Pushed, gzip: true);
+            Assert.Equal(Id, Get(Assert.IsType<QuoteSvrStatusPo>(Body(got.Single()))));
         }
 
         [Fact]
@@ -314,13 +325,13 @@ namespace Ats.DAL.CEDA.Tests
             {
                 requests.Add(r);
                 if (r.Destination == "OHLC.LAST")
-                    return Reply("[{}]");
+                    return Reply("[" + Pushed + "]");
                 var reply = new Message { SvrID = "RateSvr", Destination = r.Destination };
                 reply.MessageBody.addString(3, r.Destination + ":" + r.MessageBody.getString(3));
                 return reply;
             });
             var dal = new RateInternalDALServer { SvrId = "RateSvr" };
-            Assert.Single(dal.Request("EURUSD", "G1").Body);
+            Assert.Equal(Id, Get(Assert.Single(dal.Request("EURUSD", "G1").Body)));
             Assert.Single(dal.RequestRMDS("EURUSD").Body);
             Assert.Equal("1D,T", string.Join(",", requests.Select(r => (string)Json(r)["TEXT"])));
             Assert.Equal("EURUSD", (string)Json(requests[1])["NOMDENTRIES"][0]["INR_DATA_IDF"]);
@@ -333,8 +344,8 @@ namespace Ats.DAL.CEDA.Tests
 
             var got = Capture(dal);
             dal.SubScribeRate(new[] { "OHLC.EURUSD" });
-            Publish("RateSvr", "OHLC.EURUSD", "{}");
-            Assert.IsType<RateStatistic>(Body(got.Single()));
+            Publish("RateSvr", "OHLC.EURUSD", Pushed);
+            Assert.Equal(Id, Get(Assert.IsType<RateStatistic>(Body(got.Single()))));
         }
 
         [Fact]
@@ -346,10 +357,10 @@ namespace Ats.DAL.CEDA.Tests
             dal.OnDALRiskMonitor += risk.Add;
             dal.OnMemberRisk += member.Add;
             dal.SubScribeRiskMontitorSvr(new[] { "YM.RM.C.A1", "YM.RM.M.A1" });
-            Publish("RiskSvr", "YM.RM.C.A1", "{}");
-            Publish("RiskSvr", "YM.RM.M.A1", "{}");
-            Assert.IsType<RiskMonitor>(Body(risk.Single()));
-            Assert.IsType<RiskMonitor>(Body(member.Single()));
+            Publish("RiskSvr", "YM.RM.C.A1", Pushed);
+            Publish("RiskSvr", "YM.RM.M.A1", Pushed);
+            Assert.Equal(Id, Get(Assert.IsType<RiskMonitor>(Body(risk.Single()))));
+            Assert.Equal(Id, Get(Assert.IsType<RiskMonitor>(Body(member.Single()))));
         }
 
         [Fact]
@@ -357,14 +368,15 @@ namespace Ats.DAL.CEDA.Tests
         {
             var requests = Echo("StlSvr");
             var dal = new SettlementSvrDALServer { SvrId = "StlSvr" };
-            Assert.IsType<Back>(dal.OpenStl(new Batch()).Body);
-            Assert.IsType<Back>(dal.Operation(new StlTask()).Body);
+            Assert.Equal(Id, Get(Assert.IsType<Back>(dal.OpenStl(Set(new Batch())).Body)));
+            Assert.Equal(Id, Get(Assert.IsType<Back>(dal.Operation(Set(new StlTask())).Body)));
             Assert.Equal("YM.S.B,YM.S.T", Topics(requests));
+            Carried(requests);
 
             var got = Capture(dal);
             dal.SubScribeSettlementSvr(new[] { "YM.S.C" });
-            Publish("StlSvr", "YM.S.C", "{}", gzip: true);
-            Assert.IsType<StlTaskControl>(Body(got.Single()));
+            Publish("StlSvr", "YM.S.C", Pushed, gzip: true);
+            Assert.Equal(Id, Get(Assert.IsType<StlTaskControl>(Body(got.Single()))));
         }
 
         [Fact]
@@ -373,10 +385,10 @@ namespace Ats.DAL.CEDA.Tests
             var dal = new StoplosslimitSvrDALServer { SvrId = "LimitSvr", TopicLimit = "SL.LIMIT", TopicDetail = "SL.DETAIL" };
             var got = Capture(dal);
             dal.subscribeLimitSvr(new[] { "SL.LIMIT", "SL.DETAIL" });
-            Publish("LimitSvr", "SL.LIMIT", "{}");
-            Publish("LimitSvr", "SL.DETAIL", "{}");
-            Assert.IsType<StoplosslimitForJson>(Body(got[0]));
-            Assert.IsType<StoplosslimitdetailForJson>(Body(got[1]));
+            Publish("LimitSvr", "SL.LIMIT", Pushed);
+            Publish("LimitSvr", "SL.DETAIL", Pushed);
+            Assert.Equal(Id, Get(Assert.IsType<StoplosslimitForJson>(Body(got[0]))));
+            Assert.Equal(Id, Get(Assert.IsType<StoplosslimitdetailForJson>(Body(got[1]))));
         }
 
         [Fact]
@@ -385,9 +397,9 @@ namespace Ats.DAL.CEDA.Tests
             var dal = new MktPriceSvrDALServer { SvrId = "MktSvr" };
             var got = Capture(dal);
             dal.subscribeLimitSvr(new[] { "MKT.PRICE" });
-            Publish("MktSvr", "MKT.PRICE", MsgHelper.Serializer(new MktPrice(), MsgSerializerType.MSG_SERIALIZE_TYPE_ATS), "ATSFEED");
+            Publish("MktSvr", "MKT.PRICE", MsgHelper.Serializer(Set(new MktPrice()), MsgSerializerType.MSG_SERIALIZE_TYPE_ATS), "ATSFEED");
             Publish("MktSvr", "MKT.PRICE", "{}");
-            Assert.IsType<MktPrice>(Body(got[0]));
+            Assert.Equal(Id, Get(Assert.IsType<MktPrice>(Body(got[0]))));
             Assert.Null(Body(got[1]));
         }
 

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Xml.Serialization;
+using Ats.Model;
 
 namespace Ats.Foundation.Utils
 {
@@ -30,11 +31,11 @@ namespace Ats.Foundation.Utils.Filter
 
 namespace Ats.Foundation.Common.FxOptionPricing.Model
 {
-    public class TRFXOParam
+    public class TRFXOParam : BaseModel
     {
     }
 
-    public class TRFXOResult
+    public class TRFXOResult : BaseModel
     {
     }
 }

@@ -15,68 +15,68 @@ namespace Ats.Model.Acs
 
 namespace Ats.Model.Admin
 {
-    public class SimTradeDate { }
-    public class ManualServiceBatchRequest { }
-    public class ServiceLogReq { }
-    public class ServiceLogResponse { }
-    public class RealizedPnlReq { }
-    public class RealizedPnlResponse { }
-    public class RateModifier { }
-    public class ModifierPo { }
+    public class SimTradeDate : BaseModel { }
+    public class ManualServiceBatchRequest : BaseModel { }
+    public class ServiceLogReq : BaseModel { }
+    public class ServiceLogResponse : BaseModel { }
+    public class RealizedPnlReq : BaseModel { }
+    public class RealizedPnlResponse : BaseModel { }
+    public class RateModifier : BaseModel { }
+    public class ModifierPo : BaseModel { }
 }
 
 namespace Ats.Model.AWCMessage
 {
-    public class YmAnnouncement { }
+    public class YmAnnouncement : BaseModel { }
 }
 
 namespace Ats.Model.Blender
 {
-    public class FixFS { }
-    public class OfrWninfTbl { }
-    public class OfrTempPntdifAdj { }
-    public class MnulOfr { }
-    public class RskPremPntdif { }
-    public class ScnApl { }
-    public class StatusAdj { }
+    public class FixFS : BaseModel { }
+    public class OfrWninfTbl : BaseModel { }
+    public class OfrTempPntdifAdj : BaseModel { }
+    public class MnulOfr : BaseModel { }
+    public class RskPremPntdif : BaseModel { }
+    public class ScnApl : BaseModel { }
+    public class StatusAdj : BaseModel { }
 }
 
 namespace Ats.Model.MsgCenter
 {
-    public class PResult { }
-    public class TQueryMessage { }
-    public class SystemMessageReq { }
-    public class TBatchMsgReq { }
-    public class TTbookSystemMessage { }
+    public class PResult : BaseModel { }
+    public class TQueryMessage : BaseModel { }
+    public class SystemMessageReq : BaseModel { }
+    public class TBatchMsgReq : BaseModel { }
+    public class TTbookSystemMessage : BaseModel { }
 }
 
 namespace Ats.Model.DataManager.StaticData
 {
-    public class CalendarReq
+    public class CalendarReq : BaseModel
     {
         public string term { get; set; }
     }
 
-    public class CalendarResult
+    public class CalendarResult : BaseModel
     {
         public string Code { get; set; }
     }
 
-    public class BatchCalendarReq { }
-    public class BatchCalendarResult { }
-    public class HolidayReq { }
-    public class HolidayResult { }
+    public class BatchCalendarReq : BaseModel { }
+    public class BatchCalendarResult : BaseModel { }
+    public class HolidayReq : BaseModel { }
+    public class HolidayResult : BaseModel { }
 
-    public class MaturityDateReq
+    public class MaturityDateReq : BaseModel
     {
         public string action { get; set; }
     }
 
-    public class MaturityDateResult { }
+    public class MaturityDateResult : BaseModel { }
 }
 
 namespace Ats.Model.DataManager.PABMainTain
 {
-    public class ReqSign { }
-    public class SigInRep { }
+    public class ReqSign : BaseModel { }
+    public class SigInRep : BaseModel { }
 }

@@ -23,7 +23,7 @@ namespace Ats.Model.MO.Message
     /// A FIX-style message; each type creates its StandardHeader with its FIX MsgType, by which
     /// pushes are routed.
     /// </summary>
-    public class BaseBusiness
+    public class BaseBusiness : BaseModel
     {
         public StandardHeader StandardHeader { get; set; } = new StandardHeader();
 
@@ -45,22 +45,25 @@ namespace Ats.Model.MO.Message
 
     public class NewOrderSingle : BaseBusiness
     {
+        public NewOrderSingle() : base("D") { }
         public OpenCloseType OpenCloseType { get; set; }
     }
 
     public class NewOrderList : BaseBusiness
     {
+        public NewOrderList() : base("E") { }
     }
 
     public class OrderCancelReplaceRequest : BaseBusiness
     {
+        public OrderCancelReplaceRequest() : base("G") { }
     }
 
-    public class ListStatus
+    public class ListStatus : BaseModel
     {
     }
 
-    public class RiskMonitor
+    public class RiskMonitor : BaseModel
     {
     }
 
@@ -73,7 +76,7 @@ namespace Ats.Model.MO.Message
         public string SecurityID { get; set; }
     }
 
-    public class MDEntry
+    public class MDEntry : BaseModel
     {
         public MDEntryType MDEntryType { get; set; }
         public string FirstPx { get; set; }
@@ -111,14 +114,14 @@ namespace Ats.Model.MO.Message
 
 namespace Ats.Model.MO
 {
-    public class YmOpenClose
+    public class YmOpenClose : BaseModel
     {
     }
 }
 
 namespace Ats.Model.RN
 {
-    public class PResult
+    public class PResult : BaseModel
     {
     }
 }
@@ -129,6 +132,7 @@ namespace Ats.Model.RN.MO.Message
 
     public class NewOrderSingle : BaseBusiness
     {
+        public NewOrderSingle() : base("D") { }
     }
 
     public class ExecutionReport : BaseBusiness
@@ -136,15 +140,15 @@ namespace Ats.Model.RN.MO.Message
         public ExecutionReport() : base("8") { }
     }
 
-    public class OrderCancelReject
+    public class OrderCancelReject : BaseModel
     {
     }
 
-    public class MarketDataRequest
+    public class MarketDataRequest : BaseModel
     {
     }
 
-    public class MarketDataSnapshotFullRefresh
+    public class MarketDataSnapshotFullRefresh : BaseModel
     {
     }
 }

@@ -2,28 +2,28 @@ using System.Collections.Generic;
 
 namespace Ats.Model.Pricing
 {
-    public class OfrRate { }
-    public class RParas { }
-    public class StaleWarning { }
-    public class OfrWarnRcdtbl { }
-    public class WarningInit { }
-    public class ApplyReqMsg { }
-    public class RemovePassReqMsg { }
-    public class RequestManualCheck { }
-    public class ReplyManualCheck { }
-    public class CustomPrice { }
-    public class CustomPriceParams { }
-    public class ExtOfrPrice { }
-    public class ExDatePriceParas { }
-    public class TPricingorders { }
-    public class RateStatistic { }
+    public class OfrRate : BaseModel { }
+    public class RParas : BaseModel { }
+    public class StaleWarning : BaseModel { }
+    public class OfrWarnRcdtbl : BaseModel { }
+    public class WarningInit : BaseModel { }
+    public class ApplyReqMsg : BaseModel { }
+    public class RemovePassReqMsg : BaseModel { }
+    public class RequestManualCheck : BaseModel { }
+    public class ReplyManualCheck : BaseModel { }
+    public class CustomPrice : BaseModel { }
+    public class CustomPriceParams : BaseModel { }
+    public class ExtOfrPrice : BaseModel { }
+    public class ExDatePriceParas : BaseModel { }
+    public class TPricingorders : BaseModel { }
+    public class RateStatistic : BaseModel { }
 
-    public class RateInternalRequest
+    public class RateInternalRequest : BaseModel
     {
         public string TEXT { get; set; }
         public List<RateInternalRequestEntity> NOMDENTRIES { get; set; }
 
-        public class RateInternalRequestEntity
+        public class RateInternalRequestEntity : BaseModel
         {
             public string INR_DATA_IDF { get; set; }
         }
@@ -65,67 +65,67 @@ namespace Ats.Model.QuotationAnalysis
 
 namespace Ats.Model.QuoteSvr
 {
-    public class QuoteSvrStatusPo { }
+    public class QuoteSvrStatusPo : BaseModel { }
 }
 
 namespace Ats.Model.DX.PeSvr
 {
-    public class FuncRequest { }
-    public class FuncReply { }
-    public class SwapCurveRequest { }
-    public class SwapCurveReply { }
-    public class YieldCurveRequest { }
-    public class YieldCurveReply { }
-    public class VolSurfRequest { }
-    public class VolSurfReply { }
+    public class FuncRequest : BaseModel { }
+    public class FuncReply : BaseModel { }
+    public class SwapCurveRequest : BaseModel { }
+    public class SwapCurveReply : BaseModel { }
+    public class YieldCurveRequest : BaseModel { }
+    public class YieldCurveReply : BaseModel { }
+    public class VolSurfRequest : BaseModel { }
+    public class VolSurfReply : BaseModel { }
 }
 
 namespace Ats.Model.YuKon
 {
-    public class LoanfoldposVO { }
-    public class MktPrice { }
-    public class StoplosslimitForJson { }
-    public class StoplosslimitdetailForJson { }
+    public class LoanfoldposVO : BaseModel { }
+    public class MktPrice : BaseModel { }
+    public class StoplosslimitForJson : BaseModel { }
+    public class StoplosslimitdetailForJson : BaseModel { }
 }
 
 namespace Ats.Model.FxoStrategy
 {
-    public class TrialPricing { }
+    public class TrialPricing : BaseModel { }
 }
 
 namespace Ats.Model.OptionBtSvr
 {
-    public class RequestSettingQuery
+    public class RequestSettingQuery : BaseModel
     {
         public string Operation { get; set; }
     }
 
-    public class RequestSettingUpdate
+    public class RequestSettingUpdate : BaseModel
     {
         public string Operation { get; set; }
     }
 
-    public class ReplySettingQuery { }
-    public class ReplySettingUpdate { }
-    public class RequestBtResult { }
-    public class ReplyBtResult { }
-    public class RequestBtResultData { }
-    public class ReplyBtResultData { }
+    public class ReplySettingQuery : BaseModel { }
+    public class ReplySettingUpdate : BaseModel { }
+    public class RequestBtResult : BaseModel { }
+    public class ReplyBtResult : BaseModel { }
+    public class RequestBtResultData : BaseModel { }
+    public class ReplyBtResultData : BaseModel { }
 }
 
 namespace Ats.Model.OptionPricingModel
 {
-    public class OptionCTRLModel { }
+    public class OptionCTRLModel : BaseModel { }
 }
 
 namespace Ats.Model.OptionSvr
 {
-    public class RequestOptionSvr { }
-    public class ResponseOptionSvr { }
+    public class RequestOptionSvr : BaseModel { }
+    public class ResponseOptionSvr : BaseModel { }
 }
 
 namespace Ats.Model.Order
 {
-    public class StructureDataPo { }
-    public class StructureFirstPo { }
+    public class StructureDataPo : BaseModel { }
+    public class StructureFirstPo : BaseModel { }
 }

@@ -2,55 +2,55 @@ using System.Collections.Generic;
 
 namespace Ats.Model.Settlement
 {
-    public class Back { }
-    public class Batch { }
-    public class StlTask { }
-    public class StlTaskControl { }
-    public class YeeStlTaskControl { }
-    public class CashData { }
-    public class posting { }
-    public class postingBatch { }
+    public class Back : BaseModel { }
+    public class Batch : BaseModel { }
+    public class StlTask : BaseModel { }
+    public class StlTaskControl : BaseModel { }
+    public class YeeStlTaskControl : BaseModel { }
+    public class CashData : BaseModel { }
+    public class posting : BaseModel { }
+    public class postingBatch : BaseModel { }
 }
 
 namespace Ats.Model.CCBSvr
 {
-    public class SignLoadRequest { }
-    public class SignLoadResponse { }
-    public class SignCtlRequest { }
-    public class SignRequest { }
-    public class SignResponse { }
-    public class CCBResponse { }
+    public class SignLoadRequest : BaseModel { }
+    public class SignLoadResponse : BaseModel { }
+    public class SignCtlRequest : BaseModel { }
+    public class SignRequest : BaseModel { }
+    public class SignResponse : BaseModel { }
+    public class CCBResponse : BaseModel { }
 }
 
 namespace Ats.Model.MarginSvr
 {
-    public class YmInventory { }
-    public class YmStock { }
-    public class YmMargin { }
+    public class YmInventory : BaseModel { }
+    public class YmStock : BaseModel { }
+    public class YmMargin : BaseModel { }
 }
 
 namespace Ats.Model.YG
 {
-    public class YgLimitInfo { }
-    public class YgCaBalanceInfo { }
-    public class ResqClientaccountbalance { }
-    public class RespAccountbalance { }
-    public class RespClientaccountbalance { }
-    public class YgPostingReqest { }
-    public class RespYgPosting { }
-    public class YgMarginTrialRequest { }
-    public class YgMarginTrialReply { }
-    public class YgClientFxPara { }
-    public class RespYgclientfxpara { }
-    public class YgAccountConvertRequest { }
-    public class YgAccountConvertReply { }
-    public class InOutMoneyRequest { }
-    public class InOutMoneyReply { }
+    public class YgLimitInfo : BaseModel { }
+    public class YgCaBalanceInfo : BaseModel { }
+    public class ResqClientaccountbalance : BaseModel { }
+    public class RespAccountbalance : BaseModel { }
+    public class RespClientaccountbalance : BaseModel { }
+    public class YgPostingReqest : BaseModel { }
+    public class RespYgPosting : BaseModel { }
+    public class YgMarginTrialRequest : BaseModel { }
+    public class YgMarginTrialReply : BaseModel { }
+    public class YgClientFxPara : BaseModel { }
+    public class RespYgclientfxpara : BaseModel { }
+    public class YgAccountConvertRequest : BaseModel { }
+    public class YgAccountConvertReply : BaseModel { }
+    public class InOutMoneyRequest : BaseModel { }
+    public class InOutMoneyReply : BaseModel { }
 }
 
 namespace Ats.Model.DealMatch
 {
-    public class DealMatchInfoResponse
+    public class DealMatchInfoResponse : BaseModel
     {
         public string Code { get; set; }
     }
@@ -58,16 +58,16 @@ namespace Ats.Model.DealMatch
 
 namespace Ats.Model.Organization
 {
-    public class CustInfo { }
-    public class AccountMsg { }
+    public class CustInfo : BaseModel { }
+    public class AccountMsg : BaseModel { }
 
-    public class CustInfoResponse
+    public class CustInfoResponse : BaseModel
     {
         public string Code { get; set; }
         public CustInfo Data { get; set; }
     }
 
-    public class AcctInfoResponse
+    public class AcctInfoResponse : BaseModel
     {
         public string Code { get; set; }
         public AccountMsg Data { get; set; }
@@ -76,48 +76,48 @@ namespace Ats.Model.Organization
 
 namespace Ats.Model.ExternalInterface
 {
-    public class CustInfoRequest { }
-    public class CustInfoReply { }
-    public class CustInfoBankReply { }
-    public class MoneyInoutRequest { }
-    public class MoneyInoutReply { }
-    public class YSMoneyInoutReply { }
-    public class MoneyInRequest { }
-    public class MoneyOutRequest { }
-    public class MoneyInReply { }
-    public class MarginInRequest { }
-    public class MarginOutRequest { }
-    public class StatusQueryRequest { }
-    public class StatusQuery { }
+    public class CustInfoRequest : BaseModel { }
+    public class CustInfoReply : BaseModel { }
+    public class CustInfoBankReply : BaseModel { }
+    public class MoneyInoutRequest : BaseModel { }
+    public class MoneyInoutReply : BaseModel { }
+    public class YSMoneyInoutReply : BaseModel { }
+    public class MoneyInRequest : BaseModel { }
+    public class MoneyOutRequest : BaseModel { }
+    public class MoneyInReply : BaseModel { }
+    public class MarginInRequest : BaseModel { }
+    public class MarginOutRequest : BaseModel { }
+    public class StatusQueryRequest : BaseModel { }
+    public class StatusQuery : BaseModel { }
 }
 
 namespace Ats.Model.PPSvr
 {
-    public class ResqBank { }
-    public class RespBank { }
-    public class ResqSelect { }
-    public class RespSelect { }
-    public class ResqAlter { }
-    public class ResqDelete { }
-    public class ResqIntoGold { }
-    public class ResqGold { }
-    public class ResqApprove { }
-    public class ResqFeeAmount { }
-    public class RespFeeAmount { }
-    public class YgFeeTrialRequest { }
+    public class ResqBank : BaseModel { }
+    public class RespBank : BaseModel { }
+    public class ResqSelect : BaseModel { }
+    public class RespSelect : BaseModel { }
+    public class ResqAlter : BaseModel { }
+    public class ResqDelete : BaseModel { }
+    public class ResqIntoGold : BaseModel { }
+    public class ResqGold : BaseModel { }
+    public class ResqApprove : BaseModel { }
+    public class ResqFeeAmount : BaseModel { }
+    public class RespFeeAmount : BaseModel { }
+    public class YgFeeTrialRequest : BaseModel { }
 }
 
 namespace Ats.Model.Position
 {
-    public class PositionMonitorEntity { }
+    public class PositionMonitorEntity : BaseModel { }
 
-    public class PositionMonitorResponse
+    public class PositionMonitorResponse : BaseModel
     {
         public string Code { get; set; }
         public List<PositionMonitorEntity> Data { get; set; }
     }
 
-    public class PositionWarningRequest
+    public class PositionWarningRequest : BaseModel
     {
         public PositionWarningRequest(string location)
         {

@@ -16,9 +16,10 @@ namespace Ats.DAL.CEDA.Pricing
         public string SvrId { get; set; }
         public AtsMsg<List<FuncReply>> RequestFunc(FuncRequest request)
         {
-            // Sends nothing and returns an empty message, so callers get no reply list from this
-            // call.
-            return new AtsMsg<List<FuncReply>>();
+            // No file names the function topic; it follows the class's PESVR.<area>.R pattern.
+            string s = MsgHelper.Serializer(request);
+            LogHelper.Info("RequestFunc -> " + s);
+            return RequestMessage<List<FuncReply>>(SvrId, "PESVR.FUNC.R", s, "JSON");
         }
         public AtsMsg<List<SwapCurveReply>> RequestSwapCurve(SwapCurveRequest request)
         {
