@@ -301,8 +301,8 @@ namespace Ats.DAL.CEDA.Tests
             for (int i = 0; i < 40 && !got.ToArray().Any(o => Body(o) is MarketDataIncrementalRefresh); i++)
                 Thread.Sleep(100);
             var bodies = got.ToArray().Select(Body).Cast<MarketData>().ToList();
-            Assert.Contains(bodies, b => b is MarketDataSnapshotFullRefresh);
-            Assert.Contains(bodies, b => b is MarketDataIncrementalRefresh);
+            Assert.IsType<MarketDataSnapshotFullRefresh>(bodies[0]);
+            Assert.Contains(bodies.Skip(1), b => b is MarketDataIncrementalRefresh);
             Assert.All(bodies, b => Assert.Equal("USDCNY=C", b.SecurityID));
             Assert.Equal("Crossing", bodies[0].MDFeedType);
         }

@@ -91,14 +91,14 @@ namespace Ats.DAL.CEDA.PricingSvr
 
         public void SubScribePricing(string[] topics)
         {
-            // Duplicate topics are kept, so a topic subscribed twice gets two updates per round.
-            lt.AddRange(topics);
             foreach (string s in topics)
             {
                 // Every new topic gets a full snapshot first, before the incremental loop picks it
                 // up.
                 createMd(s);
             }
+            // Duplicate topics are kept, so a topic subscribed twice gets two updates per round.
+            lt.AddRange(topics);
             are.Set();
         }
 
