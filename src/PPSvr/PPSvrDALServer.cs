@@ -48,13 +48,13 @@ namespace Ats.DAL.CEDA.PPSvr
         public AtsMsg<RespBank> reqAlterCard(ResqAlter tc) 
         {
             string paramer = MsgHelper.Serializer<ResqAlter>(tc);
-            return RequestMessage<RespBank>(SvrId, "YM.P.B.D", paramer, "JSON");
+            return RequestMessage<RespBank>(SvrId, "YM.P.B.U", paramer, "JSON");
         }
 
         public AtsMsg<RespBank> reqDeleteCard(ResqDelete tc) 
         {
             string paramer = MsgHelper.Serializer<ResqDelete>(tc);
-            return RequestMessage<RespBank>(SvrId, "YM.P.B.U", paramer, "JSON");
+            return RequestMessage<RespBank>(SvrId, "YM.P.B.D", paramer, "JSON");
         }
 
 
