@@ -125,7 +125,7 @@ namespace Ats.DAL.CEDA
                 }
                 // The MQMessage event is hooked only once per handler object; hooking it twice
                 // would deliver each push to ProcessMessage twice.
-                if (!b)
+                if (!b && handler != null)
                 {
                     al.Add(handler);
                     handler.MQMessage += new MessageHandler.OnMQMessageDelegate(handler_MQMessage);
@@ -181,7 +181,7 @@ namespace Ats.DAL.CEDA
                         b = true;
                     }
                 }
-                if (!b)
+                if (!b && handler != null)
                 {
                     al.Add(handler);
                     handler.MQMessage += new MessageHandler.OnMQMessageDelegate(handler_MQMessage);
@@ -213,8 +213,8 @@ namespace Ats.DAL.CEDA
         /// </summary>
         protected void doMsg(Message msg)
         {
-            LogHelper.Debug(msg.Destination);
-            MessageBody body = (MessageBody)msg.MessageBody;
+            LogHelper.Debug(msg?.Destination);
+            MessageBody body = (MessageBody)msg?.MessageBody;
             try
             {
                 IEnumerator i = body.Values;

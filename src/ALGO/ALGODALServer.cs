@@ -71,7 +71,7 @@ namespace Ats.DAL.CEDA.ALGO
         {
             doMsg(msg);
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
-            string destination = msg.Destination;
+            string destination = msg?.Destination;
 
             if (msg != null)
             {

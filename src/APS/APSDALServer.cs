@@ -47,7 +47,7 @@ namespace Ats.DAL.CEDA.APS
         {
             doMsg(msg);
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
-            string destination = msg.Destination;
+            string destination = msg?.Destination;
 
             if (msg != null)
             {

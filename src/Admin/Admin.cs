@@ -132,7 +132,7 @@ namespace Ats.DAL.CEDA.Admin
         {
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
 
-            string destination = msg.Destination;
+            string destination = msg?.Destination;
 
             if (msg != null)
             {

@@ -108,10 +108,9 @@ namespace Ats.DAL.CEDA.CrossingOrderSvr
         /// <returns></returns>
         public override AtsMsg<Object> CEDAToAtsMsg(Message msg)
         {
-            // msg is used here, and its Destination is read, before the null check.
             doMsg(msg);
             AtsMsg<Object> atsMsg = AtsMsgHelper.CreateAtsMessage<Object>();
-            string topic = msg.Destination;
+            string topic = msg?.Destination;
             if (msg != null)
             {
                 string msgstr = "";
@@ -185,7 +184,7 @@ namespace Ats.DAL.CEDA.CrossingOrderSvr
         public override AtsMsg<Object> CEDAToAtsMsg(Message msg)
         {
             AtsMsg<Object> atsMsg = AtsMsgHelper.CreateAtsMessage<Object>();
-            string topic = msg.Destination;
+            string topic = msg?.Destination;
             if (msg != null)
             {
                 string msgstr = "";

@@ -52,8 +52,6 @@ namespace Ats.DAL.CEDA.GarlaLinSvr
         {
             doMsg(msg);
             AtsMsg<object> AtsMsg = AtsMsgHelper.CreateAtsMessage<object>();
-            // msg is already used by doMsg above, so a null msg fails there before reaching this
-            // check.
             if (msg != null)
             {
                 string msgBody = "";

@@ -175,11 +175,9 @@ namespace Ats.DAL.CEDA.MarginSvr
         /// <returns></returns>
         public override AtsMsg<Object> CEDAToAtsMsg(Message msg)
         {
-            // doMsg receives msg before the null check below, so the check does not protect this
-            // call or the Destination read.
             doMsg(msg);
             AtsMsg<Object> atsMsg = AtsMsgHelper.CreateAtsMessage<Object>();
-            string topic = msg.Destination;
+            string topic = msg?.Destination;
             if (msg != null)
             {
                 string msgstr = "";

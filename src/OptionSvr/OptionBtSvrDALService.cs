@@ -35,8 +35,7 @@ namespace Ats.DAL.CEDA.OptionSvr
         {
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
 
-            // The destination is read before the null check, so a null msg throws here.
-            string destination = msg.Destination;
+            string destination = msg?.Destination;
             if (msg != null)
             {
                 string message = "";

@@ -26,8 +26,7 @@ namespace Ats.DAL.CEDA.PriceFeedSvr
         public override AtsMsg<object> CEDAToAtsMsg(Message msg)
         {
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
-            // Destination is read before the null check, so a null msg throws here.
-            string topic = msg.Destination;
+            string topic = msg?.Destination;
             if (msg != null)
             {
                 string jsonMsg = "";

@@ -51,9 +51,7 @@ namespace Ats.DAL.CEDA.PricingSvr
         public override AtsMsg<object> CEDAToAtsMsg(Message msg)
         {
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
-            // Destination is read before the null check, so a null msg throws here rather than
-            // returning an empty message.
-            string topic = msg.Destination;
+            string topic = msg?.Destination;
             if (msg != null)
             {
                 string jsonMsg = "";

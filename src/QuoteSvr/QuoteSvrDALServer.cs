@@ -14,8 +14,7 @@ namespace Ats.DAL.CEDA.QuoteSvr
         public override AtsMsg<object> CEDAToAtsMsg(com.adaptiveMQ2.message.Message msg)
 		{
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
-            // Destination is read before the null check, so a null message throws here.
-            string destination = msg.Destination;
+            string destination = msg?.Destination;
             if (null != msg)
             {
                 string blobMsg = "";

@@ -60,9 +60,7 @@ namespace Ats.DAL.CEDA.RiskMonitorSvr
             doMsg(msg);
 
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
-            // Destination is read before the null check below, so a null message throws here
-            // instead of returning an empty AtsMsg.
-            string destination = msg.Destination;
+            string destination = msg?.Destination;
             if (null != msg)
             {
                 string blobMsg = "";

@@ -39,9 +39,7 @@ namespace Ats.DAL.CEDA.StoplosslimitSvr
         {
             doMsg(msg);
             AtsMsg<object> AtsMsg = AtsMsgHelper.CreateAtsMessage<object>();
-            // Destination is read before the null check, so a null msg has already failed in
-            // doMsg.
-            String destination = msg.Destination;
+            String destination = msg?.Destination;
             if (msg != null)
             {
                 string msgBody = "";
