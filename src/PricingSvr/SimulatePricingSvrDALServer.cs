@@ -37,9 +37,8 @@ namespace Ats.DAL.CEDA.PricingSvr
         public override AtsMsg<object> CEDAToAtsMsg(Message msg)
         {
             string mt = "";
-            // The payload is read before the null check, so a null msg throws here; only
-            // uncompressed JSON is handled.
-            string jsonMsg = msg.MessageBody.getString(Dictionary.PriceExternal.JSON_MSG);
+            // Only uncompressed JSON is handled.
+            string jsonMsg = msg?.MessageBody.getString(Dictionary.PriceExternal.JSON_MSG);
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
             if (msg != null)
             {
@@ -68,7 +67,8 @@ namespace Ats.DAL.CEDA.PricingSvr
                     are.WaitOne();
                 }
                 // Works on a snapshot of the list so topics added mid-pass wait for the next pass.
-                string[] _lt = lt.ToArray();
+                string[] _lt;
+                lock (lt) _lt = lt.ToArray();
                 foreach (string s in _lt)
                 {
                     createMi(s);
@@ -98,7 +98,7 @@ namespace Ats.DAL.CEDA.PricingSvr
                 createMd(s);
             }
             // Duplicate topics are kept, so a topic subscribed twice gets two updates per round.
-            lt.AddRange(topics);
+            lock (lt) lt.AddRange(topics);
             are.Set();
         }
 
@@ -265,7 +265,7 @@ namespace Ats.DAL.CEDA.PricingSvr
                 tltlentry.FirstPx = rdm.Next(4000, 5000).ToString();
                 tltlentry.LowPx = rdm.Next(4000, 5000).ToString();
                 tltlentry.HighPx = rdm.Next(4000, 5000).ToString();
-                entry.Text = "T";
+                if (i == 0) entry.Text = "T";
                 entry.MDEntryPx = rdm.Next(4000, 5000).ToString() ?? "";
                 tltlentry.LastPx = rdm.Next(4000, 5000).ToString();
                 entry.MDEntrySize = rdm.Next(1, 50).ToString() ?? "";
