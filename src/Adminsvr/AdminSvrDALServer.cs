@@ -111,9 +111,12 @@ namespace Ats.DAL.CEDA.Adminsvr
                // The cache key is the serialized request text, so two requests share an entry only
                // if they serialize identically. Entries live as long as this object and are never
                // removed.
-               if (dicCalendar.ContainsKey(request)){
-                    return dicCalendar[request];
-               } 
+               lock (dicCalendar)
+               {
+                    if (dicCalendar.ContainsKey(request)){
+                         return dicCalendar[request];
+                    }
+               }
                var resp = RequestMessage<CalendarResult>(SvrId, "pingo.calendar", request, "JSON");
                if (resp != null && resp.Body != null)
                {
