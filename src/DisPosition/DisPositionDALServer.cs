@@ -45,12 +45,10 @@ namespace Ats.DAL.CEDA.DisPosition
             {
                 string blobMsg = "";
                 bool compress = false;
-                // Defaults to ATSFEED when the message has no COMPRESS field.
+                // Defaults to ATSFEED when the message has no MSGSERTYPE field.
                 string serAppType = MsgTag.ATSFEED;
 
-                // The presence of COMPRESS, not MSGSERTYPE, decides whether the serializer type is
-                // read from the message.
-                if (msg.MessageBody.haseField(MsgTag.COMPRESS) != 0)
+                if (msg.MessageBody.haseField(MsgTag.MSGSERTYPE) != 0)
                 {
                     serAppType = msg.MessageBody.getString(MsgTag.MSGSERTYPE);
                 }

@@ -44,12 +44,10 @@ namespace Ats.DAL.CEDA.Pricing
             {
                 string blobMsg = "";
                 bool compress = false;
-                // JSON is the default when the message has no COMPRESS field.
+                // JSON is the default when the message has no MSGSERTYPE field.
                 string serAppType = MsgTag.JSON;
 
-                // MSGSERTYPE is read only when COMPRESS is present. If COMPRESS is there without
-                // MSGSERTYPE, the type becomes whatever getString returns for a missing field.
-                if (msg.MessageBody.haseField(MsgTag.COMPRESS) != 0)
+                if (msg.MessageBody.haseField(MsgTag.MSGSERTYPE) != 0)
                 {
                     serAppType = msg.MessageBody.getString(MsgTag.MSGSERTYPE);
                 }

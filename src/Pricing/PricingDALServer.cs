@@ -122,9 +122,8 @@ namespace Ats.DAL.CEDA.Pricing
                 bool compress = false;
                 string serAppType = MsgTag.JSON;
 
-                // The MSGSERTYPE field is read only when COMPRESS is present; without COMPRESS the
-                // type stays JSON.
-                if (msg.MessageBody.haseField(MsgTag.COMPRESS) != 0)
+                // Without a MSGSERTYPE field the type stays JSON.
+                if (msg.MessageBody.haseField(MsgTag.MSGSERTYPE) != 0)
                 {
                     serAppType = msg.MessageBody.getString(MsgTag.MSGSERTYPE);
                 }
