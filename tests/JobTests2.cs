@@ -37,6 +37,7 @@ using com.adaptiveMQ2.message;
 using Newtonsoft.Json;
 using Xunit;
 using static Ats.DAL.CEDA.Tests.Bus;
+using static Ats.Model.MO.MessageDictionary.FieldsEnum;
 using OptionModel = Ats.Model.OptionSvr;
 
 namespace Ats.DAL.CEDA.Tests
@@ -157,7 +158,7 @@ namespace Ats.DAL.CEDA.Tests
             Assert.Equal(Id, Get(Assert.IsType<RespFeeAmount>(dal.reqFeeAmount(Set(new ResqFeeAmount())).Body)));
             Assert.Equal(Id, Get(Assert.IsType<YgFeeTrialRequest>(dal.ReqFeeTrial(Set(new YgFeeTrialRequest())).Body)));
             Carried(requests);
-            Assert.Equal("YM.P.B.A,YM.P.B.F,YM.P.B.D,YM.P.B.U,YM.P.B.I,YM.P.B.O,YM.P.O.I,YM.P.O.I,YG_FEETRIAL", Topics(requests));
+            Assert.Equal("YM.P.B.A,YM.P.B.F,YM.P.B.U,YM.P.B.D,YM.P.B.I,YM.P.B.O,YM.P.O.I,YM.P.O.I,YG_FEETRIAL", Topics(requests));
         }
 
         [Fact]
@@ -170,6 +171,7 @@ namespace Ats.DAL.CEDA.Tests
             Publish("FeedPxSvr", "PX.C.USDCNY", JsonConvert.SerializeObject(new MarketDataSnapshotFullRefresh()));
             Assert.IsType<MarketDataIncrementalRefresh>(Body(got[0]));
             Assert.IsType<MarketDataSnapshotFullRefresh>(Body(got[1]));
+            Assert.Null(dal.CEDAToAtsMsg(null).Body);
         }
 
         [Fact]
@@ -290,6 +292,7 @@ namespace Ats.DAL.CEDA.Tests
             Assert.Equal(Id, Get(Assert.IsType<TPricingorders>(Body(orders.Single()))));
             Assert.Equal("EURUSD", ((MarketDataIncrementalRefresh)Body(got[1])).Symbol);
             Assert.Equal("USDJPY", ((MarketDataSnapshotFullRefresh)Body(got[2])).Symbol);
+            Assert.Null(dal.CEDAToAtsMsg(null).Body);
         }
 
         [Fact]
@@ -297,14 +300,18 @@ namespace Ats.DAL.CEDA.Tests
         {
             var dal = new SimulatePricingSvrDALServer();
             var got = Capture(dal);
-            dal.SubScribePricing(new[] { "PX.C.USDCNY" });
-            for (int i = 0; i < 40 && !got.ToArray().Any(o => Body(o) is MarketDataIncrementalRefresh); i++)
+            string[] topics = Enumerable.Repeat("PX.C.USDCNY", 8).ToArray();
+            dal.SubScribePricing(topics);
+            for (int i = 0; i < 40 && got.Count < 16; i++)
                 Thread.Sleep(100);
             var bodies = got.ToArray().Select(Body).Cast<MarketData>().ToList();
             Assert.IsType<MarketDataSnapshotFullRefresh>(bodies[0]);
             Assert.Contains(bodies.Skip(1), b => b is MarketDataIncrementalRefresh);
             Assert.All(bodies, b => Assert.Equal("USDCNY=C", b.SecurityID));
             Assert.Equal("Crossing", bodies[0].MDFeedType);
+            // Only the top bid level of an update is marked "T".
+            Assert.All(bodies.OfType<MarketDataIncrementalRefresh>(), b =>
+                Assert.Single(b.NoMDEntries, e => e.MDEntryType == MDEntryType.BID && e.Text == "T"));
         }
 
         [Fact]

@@ -181,6 +181,22 @@ namespace Ats.DAL.CEDA.Tests
             Assert.Empty(plainGot);
         }
 
+        [Fact]
+        public void DecodersGiveAnEmptyMessageForANullMessage()
+        {
+            var decoders = new BaseDALServer[]
+            {
+                new APS.APSDALServer(), new ALGO.ALGODALServer(), new BilateralOrderSvr.BilateralOrderSvrDALServer(),
+                new BilateralOrderSvr.BilateralOrderMnuSvrDALServer(), new CrossingOrderSvr.CrossingOrderSvrDALServer(),
+                new CrossingOrderSvr.OpenCloseSvrDALServer(), new Admin.SystemMsgDALServer(), new GarlaLinSvr.GarlaLinSvrDALServer(),
+                new MarginSvr.MarginSvrDALServer(), new OptionSvr.OptionBtSvrDALService(), new PositionWarningSvr.PositionWarningDALServer(),
+                new PricingSvr.SimulatePricingSvrDALServer(), new QuoteSvr.QuoteSvrDALServer(), new RateInternal.RateInternalDALServer(),
+                new RiskMonitorSvr.RiskMonitorSvrDALServer(), new SettlementSvr.SettlementSvrDALServer(),
+                new StoplosslimitSvr.StoplosslimitSvrDALServer(), new StoplosslimitSvr.MktPriceSvrDALServer(),
+            };
+            Assert.All(decoders, d => Assert.Null(d.CEDAToAtsMsg(null).Body));
+        }
+
         [Theory]
         [InlineData(MsgSerializerType.ATSFEED)]
         [InlineData(MsgSerializerType.FIX)]
