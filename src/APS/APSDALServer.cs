@@ -47,7 +47,6 @@ namespace Ats.DAL.CEDA.APS
         {
             doMsg(msg);
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
-            string destination = msg?.Destination;
 
             if (msg != null)
             {

@@ -132,8 +132,6 @@ namespace Ats.DAL.CEDA.Admin
         {
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
 
-            string destination = msg?.Destination;
-
             if (msg != null)
             {
                 if (msg.MessageBody.haseField(FieldCons.SEND_TIME) != 0)

@@ -220,7 +220,6 @@ namespace Ats.DAL.CEDA.Adminsvr
           public override Ats.Foundation.Message.AtsMsg<object> CEDAToAtsMsg(Message msg)
           {
                var result = AtsMsgHelper.CreateAtsMessage<object>();
-               var topic = msg.Destination;
                if (msg != null)
                {
                     var body = "";

@@ -184,7 +184,6 @@ namespace Ats.DAL.CEDA.CrossingOrderSvr
         public override AtsMsg<Object> CEDAToAtsMsg(Message msg)
         {
             AtsMsg<Object> atsMsg = AtsMsgHelper.CreateAtsMessage<Object>();
-            string topic = msg?.Destination;
             if (msg != null)
             {
                 string msgstr = "";

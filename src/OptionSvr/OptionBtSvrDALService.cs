@@ -35,7 +35,6 @@ namespace Ats.DAL.CEDA.OptionSvr
         {
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
 
-            string destination = msg?.Destination;
             if (msg != null)
             {
                 string message = "";

@@ -26,7 +26,6 @@ namespace Ats.DAL.CEDA.PriceFeedSvr
         public override AtsMsg<object> CEDAToAtsMsg(Message msg)
         {
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
-            string topic = msg?.Destination;
             if (msg != null)
             {
                 string jsonMsg = "";

@@ -57,7 +57,6 @@ namespace Ats.DAL.CEDA.PricingSvr
 
         private void simulateQuote()
         {
-            Random rtd = new Random();
             while (isStop == false)
             {
                 // Blocks while nothing is subscribed; SubScribePricing signals the event after
@@ -346,7 +345,6 @@ namespace Ats.DAL.CEDA.PricingSvr
                 md.NoMDEntries.Add(entry);
             }
             string priceSvrMsg = MsgHelper.Serializer(md);
-            MarketDataIncrementalRefresh md1 = MsgHelper.Deserialize<MarketDataIncrementalRefresh>(priceSvrMsg);
             Message msg = new Message();
             msg.Destination = symbol;
             msg.MessageBody.addString(Dictionary.PriceExternal.JSON_MSG, priceSvrMsg);

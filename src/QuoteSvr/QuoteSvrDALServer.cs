@@ -14,7 +14,6 @@ namespace Ats.DAL.CEDA.QuoteSvr
         public override AtsMsg<object> CEDAToAtsMsg(com.adaptiveMQ2.message.Message msg)
 		{
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
-            string destination = msg?.Destination;
             if (null != msg)
             {
                 string blobMsg = "";

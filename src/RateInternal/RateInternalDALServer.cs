@@ -43,7 +43,6 @@ namespace Ats.DAL.CEDA.RateInternal
         public override AtsMsg<object> CEDAToAtsMsg(com.adaptiveMQ2.message.Message msg)
         {
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
-            string destination = msg?.Destination;
             if (null != msg)
             {
                 string blobMsg = "";

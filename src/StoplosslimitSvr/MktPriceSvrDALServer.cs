@@ -39,7 +39,6 @@ namespace Ats.DAL.CEDA.StoplosslimitSvr
         {
             doMsg(msg);
             AtsMsg<object> AtsMsg = AtsMsgHelper.CreateAtsMessage<object>();
-            String destination = msg?.Destination;
             if (msg != null)
             {
                 string msgBody = "";
