@@ -76,7 +76,7 @@ namespace Ats.DAL.CEDA.OptionSvr
                     {
                         // The payload must be a JSON array; a single object will not deserialize
                         // into the list.
-                        atsMsg.Body = MsgHelper.Deserialize<List<ResponseOptionSvr>>(message); ;
+                        atsMsg.Body = MsgHelper.Deserialize<List<ResponseOptionSvr>>(message);
                         Atf.Common.LogHelper.Info(string.Format("Push:{0},{1}", msg.Destination, message));
                     }
                 }

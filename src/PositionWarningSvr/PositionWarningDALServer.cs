@@ -107,7 +107,7 @@ namespace Ats.DAL.CEDA.PositionWarningSvr
                     {
                         // Each push carries a single PositionMonitorEntity, not a list, even when
                         // the encoding is JSONLIST.
-                        atsMsg.Body = MsgHelper.Deserialize<PositionMonitorEntity>(message); ;
+                        atsMsg.Body = MsgHelper.Deserialize<PositionMonitorEntity>(message);
                     }
                 }
                 // Field 7 holds the send time and is copied last, after the body has been parsed.

@@ -41,7 +41,7 @@ namespace Ats.DAL.CEDA.PriceFeedSvr
                 }
                 if (msg.MessageBody.haseField(Dictionary.PriceExternal.IS_IZP) != 0)
                 {
-                    isGzip = (int)msg.MessageBody.getInt(Dictionary.PriceExternal.IS_IZP) == 1;
+                    isGzip = msg.MessageBody.getInt(Dictionary.PriceExternal.IS_IZP) == 1;
                 }
                 if (isGzip)
                 {

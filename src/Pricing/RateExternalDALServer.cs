@@ -58,7 +58,7 @@ namespace Ats.DAL.CEDA.Pricing
                 {
                     // Only the value 1 selects the GZIP reader; any other value reads the payload
                     // as a plain string.
-                    isGZip = (int)msg.MessageBody.getInt(Dictionary.PriceExternal.IS_IZP) == 1;
+                    isGZip = msg.MessageBody.getInt(Dictionary.PriceExternal.IS_IZP) == 1;
                 }
                 if (isGZip)
                 {

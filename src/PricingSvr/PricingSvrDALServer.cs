@@ -69,7 +69,7 @@ namespace Ats.DAL.CEDA.PricingSvr
                 }
                 if (msg.MessageBody.haseField(Dictionary.PriceExternal.IS_IZP) != 0)
                 {
-                    isGzip = (int)msg.MessageBody.getInt(Dictionary.PriceExternal.IS_IZP) == 1;
+                    isGzip = msg.MessageBody.getInt(Dictionary.PriceExternal.IS_IZP) == 1;
                 }
                 if (isGzip)
                 {

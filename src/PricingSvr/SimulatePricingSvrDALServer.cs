@@ -156,8 +156,8 @@ namespace Ats.DAL.CEDA.PricingSvr
                 // Only the top level is marked "T", and only it is followed by an extra "1D"
                 // summary entry.
                 if (i == 0) entry.Text = "T";
-                entry.MDEntryPx = rdm.Next(4000, 5000).ToString() ?? "";
-                entry.MDEntrySize = rdm.Next(1, 50).ToString() ?? "";
+                entry.MDEntryPx = rdm.Next(4000, 5000).ToString();
+                entry.MDEntrySize = rdm.Next(1, 50).ToString();
                 entry.MDEntryTime = DateTime.Now.ToString("yyyyMMdd HH:mm:ss");
                 entry.MarketDepth = i + 1;
                 md.NoMDEntries.Add(entry);
@@ -184,8 +184,8 @@ namespace Ats.DAL.CEDA.PricingSvr
                 entry.LowPx = rdm.Next(4000, 5000).ToString();
                 entry.HighPx = rdm.Next(4000, 5000).ToString();
                 entry.LastPx = rdm.Next(4000, 5000).ToString();
-                entry.MDEntryPx = rdm.Next(4000, 5000).ToString() ?? "";
-                entry.MDEntrySize = rdm.Next(1, 50).ToString() ?? "";
+                entry.MDEntryPx = rdm.Next(4000, 5000).ToString();
+                entry.MDEntrySize = rdm.Next(1, 50).ToString();
                 entry.MDEntryTime = DateTime.Now.ToString("yyyyMMdd HH:mm:ss");
                 entry.MarketDepth = i + 1;
                 md.NoMDEntries.Add(entry);
@@ -200,8 +200,8 @@ namespace Ats.DAL.CEDA.PricingSvr
                 entry.LowPx = rdm.Next(4000, 5000).ToString();
                 entry.HighPx = rdm.Next(4000, 5000).ToString();
                 entry.LastPx = rdm.Next(4000, 5000).ToString();
-                entry.MDEntryPx = rdm.Next(4000, 5000).ToString() ?? "";
-                entry.MDEntrySize = rdm.Next(1, 50).ToString() ?? "";
+                entry.MDEntryPx = rdm.Next(4000, 5000).ToString();
+                entry.MDEntrySize = rdm.Next(1, 50).ToString();
                 entry.MDEntryTime = DateTime.Now.ToString("yyyyMMdd HH:mm:ss");
                 entry.MarketDepth = i + 1;
                 md.NoMDEntries.Add(entry);
@@ -214,8 +214,8 @@ namespace Ats.DAL.CEDA.PricingSvr
                 entry.LowPx = rdm.Next(4000, 5000).ToString();
                 entry.HighPx = rdm.Next(4000, 5000).ToString();
                 entry.LastPx = rdm.Next(4000, 5000).ToString();
-                entry.MDEntryPx = rdm.Next(4000, 5000).ToString() ?? "";
-                entry.MDEntrySize = rdm.Next(1, 50).ToString() ?? "";
+                entry.MDEntryPx = rdm.Next(4000, 5000).ToString();
+                entry.MDEntrySize = rdm.Next(1, 50).ToString();
                 entry.MDEntryTime = DateTime.Now.ToString("yyyyMMdd HH:mm:ss");
                 entry.MarketDepth = i + 1;
                 md.NoMDEntries.Add(entry);
@@ -265,9 +265,9 @@ namespace Ats.DAL.CEDA.PricingSvr
                 tltlentry.LowPx = rdm.Next(4000, 5000).ToString();
                 tltlentry.HighPx = rdm.Next(4000, 5000).ToString();
                 if (i == 0) entry.Text = "T";
-                entry.MDEntryPx = rdm.Next(4000, 5000).ToString() ?? "";
+                entry.MDEntryPx = rdm.Next(4000, 5000).ToString();
                 tltlentry.LastPx = rdm.Next(4000, 5000).ToString();
-                entry.MDEntrySize = rdm.Next(1, 50).ToString() ?? "";
+                entry.MDEntrySize = rdm.Next(1, 50).ToString();
                 entry.MDEntryTime = DateTime.Now.ToString("yyyyMMdd HH:mm:ss");
                 entry.MarketDepth = i + 1;
                 // Next(10) % 3 weights the actions unevenly: NEW 4 in 10, CHANGE 3 in 10, DELETE 3
@@ -303,8 +303,8 @@ namespace Ats.DAL.CEDA.PricingSvr
                 tltlentry.HighPx = rdm.Next(4000, 5000).ToString();
                 tltlentry.LastPx = rdm.Next(4000, 5000).ToString();
                 if (i == 0) entry.Text = "T";
-                entry.MDEntryPx = rdm.Next(4000, 5000).ToString() ?? "";
-                entry.MDEntrySize = rdm.Next(1, 50).ToString() ?? "";
+                entry.MDEntryPx = rdm.Next(4000, 5000).ToString();
+                entry.MDEntrySize = rdm.Next(1, 50).ToString();
                 entry.MDEntryTime = DateTime.Now.ToString("yyyyMMdd HH:mm:ss");
                 entry.MarketDepth = i + 1;
                 var mduAction = rdm.Next(10) % 3;
@@ -337,8 +337,8 @@ namespace Ats.DAL.CEDA.PricingSvr
                 entry.LowPx = rdm.Next(4000, 5000).ToString();
                 entry.HighPx = rdm.Next(4000, 5000).ToString();
                 entry.LastPx = rdm.Next(4000, 5000).ToString();
-                entry.MDEntryPx = rdm.Next(4000, 5000).ToString() ?? "";
-                entry.MDEntrySize = rdm.Next(1, 50).ToString() ?? "";
+                entry.MDEntryPx = rdm.Next(4000, 5000).ToString();
+                entry.MDEntrySize = rdm.Next(1, 50).ToString();
                 entry.MDEntryTime = DateTime.Now.ToString("yyyyMMdd HH:mm:ss");
                 entry.MarketDepth = i + 1;
                 entry.MDUpdateAction = MDUpdateAction.CHANGE;

@@ -32,7 +32,7 @@ namespace Ats.DAL.CEDA.QuoteSvr
                 if (msg.MessageBody.haseField(MsgTag.COMPRESS) != 0)
                 {
                     // Only 1 selects GZIP decoding.
-                    compress = msg.MessageBody.getInt(MsgTag.COMPRESS) == 1 ? true : false;
+                    compress = msg.MessageBody.getInt(MsgTag.COMPRESS) == 1;
                 }
 
                 if (compress)
