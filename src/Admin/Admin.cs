@@ -20,7 +20,7 @@ namespace Ats.DAL.CEDA.Admin
         {
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
             // Assumes msg and field 3 are present; a null message throws here.
-            var FixFSSTR = msg.MessageBody.getGZIPString(3);
+            var FixFSSTR = msg.MessageBody.getGZIPString(FieldCons.MESSAGE);
             FixFS FixFS = MsgHelper.Deserialize<FixFS>(FixFSSTR);
             atsMsg.Body = FixFS;
             return atsMsg;
@@ -65,7 +65,7 @@ namespace Ats.DAL.CEDA.Admin
         public override AtsMsg<object> CEDAToAtsMsg(com.adaptiveMQ2.message.Message msg)
         {
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
-            var AlertSTR = msg.MessageBody.getGZIPString(3);
+            var AlertSTR = msg.MessageBody.getGZIPString(FieldCons.MESSAGE);
            OfrWninfTbl alert = MsgHelper.Deserialize<OfrWninfTbl>(AlertSTR);
             atsMsg.Body = alert;
             return atsMsg;

@@ -77,23 +77,23 @@ namespace Ats.DAL.CEDA.PositionWarningSvr
                 bool gzip = false;
                 string encodeType = "JSON";
                 // Field 4 holds the encoding type; when it is missing, JSON is assumed.
-                if (msg.MessageBody.haseField(4))
+                if (msg.MessageBody.haseField(MessageRecord.MSG_INFO_BODY_INFO_ENDCODE))
                 {
-                    encodeType = msg.MessageBody.getString(4);
+                    encodeType = msg.MessageBody.getString(MessageRecord.MSG_INFO_BODY_INFO_ENDCODE);
                 }
-                if (msg.MessageBody.haseField(5))
+                if (msg.MessageBody.haseField(MessageRecord.MSG_INFO_BODY_INFO_GZIP))
                 {
                     // Field 5 set to 1 means field 3 is gzip-compressed; any other value, or no
                     // field, means plain text.
-                    gzip = msg.MessageBody.getInt(5) == 1;
+                    gzip = msg.MessageBody.getInt(MessageRecord.MSG_INFO_BODY_INFO_GZIP) == 1;
                 }
                 if (gzip)
                 {
-                    message = msg.MessageBody.getGZIPString(3);
+                    message = msg.MessageBody.getGZIPString(MessageRecord.MSG_BODY);
                 }
                 else
                 {
-                    message = msg.MessageBody.getString(3);
+                    message = msg.MessageBody.getString(MessageRecord.MSG_BODY);
                 }
 
 
@@ -111,9 +111,9 @@ namespace Ats.DAL.CEDA.PositionWarningSvr
                     }
                 }
                 // Field 7 holds the send time and is copied last, after the body has been parsed.
-                if (msg.MessageBody.haseField(7))
+                if (msg.MessageBody.haseField(MessageRecord.MSG_INFO_BODY_INFO_SEND_TIME))
                 {
-                    atsMsg.Header.SendTime = msg.MessageBody.getString(7);
+                    atsMsg.Header.SendTime = msg.MessageBody.getString(MessageRecord.MSG_INFO_BODY_INFO_SEND_TIME);
                 }
             }
 

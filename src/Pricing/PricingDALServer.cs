@@ -130,7 +130,7 @@ namespace Ats.DAL.CEDA.Pricing
 
                 if (msg.MessageBody.haseField(MsgTag.COMPRESS) != 0)
                 {
-                    compress = msg.MessageBody.getInt(MsgTag.COMPRESS) == 1;
+                    compress = msg.MessageBody.getInt(MsgTag.COMPRESS) == (int)MsgCompressType.COMPRESS_GZIP;
                 }
                 if (compress)
                 {

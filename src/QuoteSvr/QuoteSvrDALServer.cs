@@ -32,7 +32,7 @@ namespace Ats.DAL.CEDA.QuoteSvr
                 if (msg.MessageBody.haseField(MsgTag.COMPRESS) != 0)
                 {
                     // Only 1 selects GZIP decoding.
-                    compress = msg.MessageBody.getInt(MsgTag.COMPRESS) == 1;
+                    compress = msg.MessageBody.getInt(MsgTag.COMPRESS) == (int)MsgCompressType.COMPRESS_GZIP;
                 }
 
                 if (compress)

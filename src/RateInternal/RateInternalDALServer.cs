@@ -62,7 +62,7 @@ namespace Ats.DAL.CEDA.RateInternal
                 {
                     // Only 1 selects GZIP decoding; with any other value the block is read as a
                     // plain string.
-                    compress = msg.MessageBody.getInt(MsgTag.COMPRESS) == 1;
+                    compress = msg.MessageBody.getInt(MsgTag.COMPRESS) == (int)MsgCompressType.COMPRESS_GZIP;
                 }
 
                 if (compress)

@@ -80,7 +80,7 @@ namespace Ats.DAL.CEDA.RiskMonitorSvr
                 {
                     // Only the value 1 means the block is compressed; any other value is read as a
                     // plain string.
-                    compress = msg.MessageBody.getInt(MsgTag.COMPRESS) == 1;
+                    compress = msg.MessageBody.getInt(MsgTag.COMPRESS) == (int)MsgCompressType.COMPRESS_GZIP;
                 }
 
                 if (compress)
