@@ -51,7 +51,7 @@ namespace Ats.DAL.CEDA.GarlaLinSvr
         public override AtsMsg<object> CEDAToAtsMsg(Message msg)
         {
             doMsg(msg);
-            AtsMsg<object> AtsMsg = AtsMsgHelper.CreateAtsMessage<object>();
+            AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
             if (msg != null)
             {
                 string msgBody = "";
@@ -78,16 +78,16 @@ namespace Ats.DAL.CEDA.GarlaLinSvr
                 {
                     if (type == "JSON" || type== "JSONLIST")
                     {
-                        AtsMsg.Body = MsgHelper.Deserialize<YeeStlTaskControl>(msgBody, MsgSerializerType.MSG_SERIALIZE_TYPE_JSON);
+                        atsMsg.Body = MsgHelper.Deserialize<YeeStlTaskControl>(msgBody, MsgSerializerType.MSG_SERIALIZE_TYPE_JSON);
                     }
                 }
                 
                 if (msg.MessageBody.haseField((short)Message.MessageTag.SENDTIME) != 0)
                 {
-                    AtsMsg.Header.SendTime = msg.MessageBody.getString((short)Message.MessageTag.SENDTIME);
+                    atsMsg.Header.SendTime = msg.MessageBody.getString((short)Message.MessageTag.SENDTIME);
                 }
             }
-            return AtsMsg;
+            return atsMsg;
         }
 
         #endregion

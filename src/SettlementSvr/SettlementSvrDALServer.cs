@@ -55,7 +55,7 @@ namespace Ats.DAL.CEDA.SettlementSvr
         public override AtsMsg<object> CEDAToAtsMsg(Message msg)
         {
             doMsg(msg);
-            AtsMsg<object> AtsMsg = AtsMsgHelper.CreateAtsMessage<object>();
+            AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
             if (msg != null)
             {
                 string msgBody = "";
@@ -82,16 +82,16 @@ namespace Ats.DAL.CEDA.SettlementSvr
                 {
                     if (type == "JSON" || type== "JSONLIST")
                     {
-                        AtsMsg.Body = MsgHelper.Deserialize<StlTaskControl>(msgBody, MsgSerializerType.MSG_SERIALIZE_TYPE_JSON);
+                        atsMsg.Body = MsgHelper.Deserialize<StlTaskControl>(msgBody, MsgSerializerType.MSG_SERIALIZE_TYPE_JSON);
                     }
                 }
                 
                 if (msg.MessageBody.haseField((short)Message.MessageTag.SENDTIME) != 0)
                 {
-                    AtsMsg.Header.SendTime = msg.MessageBody.getString((short)Message.MessageTag.SENDTIME);
+                    atsMsg.Header.SendTime = msg.MessageBody.getString((short)Message.MessageTag.SENDTIME);
                 }
             }
-            return AtsMsg;
+            return atsMsg;
         }
 
         #endregion

@@ -38,7 +38,7 @@ namespace Ats.DAL.CEDA.StoplosslimitSvr
         public override AtsMsg<object> CEDAToAtsMsg(Message msg)
         {
             doMsg(msg);
-            AtsMsg<object> AtsMsg = AtsMsgHelper.CreateAtsMessage<object>();
+            AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
             if (msg != null)
             {
                 string msgBody = "";
@@ -64,16 +64,16 @@ namespace Ats.DAL.CEDA.StoplosslimitSvr
                 {
                     if (msgBody.Contains("ATSFEEDMEESAGEVERSION"))
                     {
-                        AtsMsg.Body = MsgHelper.DeserializeToATSMessage<Ats.Model.YuKon.MktPrice>(msgBody, MsgSerializerType.MSG_SERIALIZE_TYPE_ATS).Body;
+                        atsMsg.Body = MsgHelper.DeserializeToATSMessage<Ats.Model.YuKon.MktPrice>(msgBody, MsgSerializerType.MSG_SERIALIZE_TYPE_ATS).Body;
                     }
                 }
                 LogHelper.Info(string.Format("Push:{0},{1}",msg.Destination,msgBody));
                 if (msg.MessageBody.haseField((short)Message.MessageTag.SENDTIME) != 0)
                 {
-                    AtsMsg.Header.SendTime = msg.MessageBody.getString((short)Message.MessageTag.SENDTIME);
+                    atsMsg.Header.SendTime = msg.MessageBody.getString((short)Message.MessageTag.SENDTIME);
                 }
             }
-            return AtsMsg;
+            return atsMsg;
         }
 
         #endregion

@@ -55,7 +55,7 @@ namespace Ats.DAL.CEDA.StoplosslimitSvr
         public override AtsMsg<object> CEDAToAtsMsg(Message msg)
         {
             doMsg(msg);
-            AtsMsg<object> AtsMsg = AtsMsgHelper.CreateAtsMessage<object>();
+            AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
             String destination = msg?.Destination;
             if (msg != null)
             {
@@ -85,19 +85,19 @@ namespace Ats.DAL.CEDA.StoplosslimitSvr
                         // destination comes from the message; a null Destination would throw here
                         // and be logged by ProcessMessage.
                         if (destination.Equals(TopicLimit))//止损限价
-                            AtsMsg.Body = MsgHelper.Deserialize<StoplosslimitForJson>(msgBody, MsgSerializerType.MSG_SERIALIZE_TYPE_JSON);
+                            atsMsg.Body = MsgHelper.Deserialize<StoplosslimitForJson>(msgBody, MsgSerializerType.MSG_SERIALIZE_TYPE_JSON);
                         else if (destination.Equals(TopicDetail))//止损限价详细
-                            AtsMsg.Body = MsgHelper.Deserialize<StoplosslimitdetailForJson>(msgBody, MsgSerializerType.MSG_SERIALIZE_TYPE_JSON);
+                            atsMsg.Body = MsgHelper.Deserialize<StoplosslimitdetailForJson>(msgBody, MsgSerializerType.MSG_SERIALIZE_TYPE_JSON);
                     }
                 }
                 
                 LogHelper.Info(string.Format("Push:{0},{1}",msg.Destination,msgBody));
                 if (msg.MessageBody.haseField((short)Message.MessageTag.SENDTIME) != 0)
                 {
-                    AtsMsg.Header.SendTime = msg.MessageBody.getString((short)Message.MessageTag.SENDTIME);
+                    atsMsg.Header.SendTime = msg.MessageBody.getString((short)Message.MessageTag.SENDTIME);
                 }
             }
-            return AtsMsg;
+            return atsMsg;
         }
 
         #endregion
