@@ -30,14 +30,14 @@ namespace Ats.DAL.CEDA.PriceFeedSvr
             {
                 string jsonMsg = "";
                 bool isGzip = false;
-                string talType = "JSON";
+                string msgType = "JSON";
                 if (msg.MessageBody.haseField(Dictionary.PriceExternal.SEND_TIME) != 0)
                 {
                     atsMsg.Header.SendTime = msg.MessageBody.getString(Dictionary.PriceExternal.SEND_TIME);
                 }
                 if (msg.MessageBody.haseField(Dictionary.PriceExternal.MSG_TYPE) != 0)
                 {
-                    talType = msg.MessageBody.getString(Dictionary.PriceExternal.MSG_TYPE);
+                    msgType = msg.MessageBody.getString(Dictionary.PriceExternal.MSG_TYPE);
                 }
                 if (msg.MessageBody.haseField(Dictionary.PriceExternal.IS_IZP) != 0)
                 {
@@ -56,7 +56,7 @@ namespace Ats.DAL.CEDA.PriceFeedSvr
                 {
                     // Only JSON and JSONLIST payloads are decoded; other types return with no
                     // Body.
-                    if (talType == "JSON" || talType == "JSONLIST")
+                    if (msgType == "JSON" || msgType == "JSONLIST")
                     {
                         MarketDataIncrementalRefresh mdmi = MsgHelper.Deserialize<MarketDataIncrementalRefresh>(jsonMsg, Ats.Foundation.Message.Serializer.MsgSerializerType.JSON);
                         atsMsg.Body = mdmi;

@@ -44,8 +44,8 @@ namespace Ats.DAL.CEDA.Pricing
         /// <returns>返回，如果error_msg非空，表示有错误，返回</returns>
         public AtsMsg<OfrTempPntdifAdj> OfrTempPntdifAdj(OfrTempPntdifAdj ofrTempPntdifAdj)
         {
-            string temp_PNTDIFrequest = MsgHelper.Serializer(ofrTempPntdifAdj);
-            return RequestMessage<OfrTempPntdifAdj>(SvrId, "TEMP_PNTDIF", temp_PNTDIFrequest, "JSON");
+            string ofrTempPntdifAdjRequest = MsgHelper.Serializer(ofrTempPntdifAdj);
+            return RequestMessage<OfrTempPntdifAdj>(SvrId, "TEMP_PNTDIF", ofrTempPntdifAdjRequest, "JSON");
         }
 
         /// <summary>
@@ -55,8 +55,8 @@ namespace Ats.DAL.CEDA.Pricing
         /// <returns></returns>
         public AtsMsg<MnulOfr> MnulOfr(MnulOfr mnulOfr)
         {
-            string mnplOfrRequest = MsgHelper.Serializer(mnulOfr);
-            return RequestMessage<MnulOfr>(SvrId, "MNUL_OFR", mnplOfrRequest, "JSON");
+            string mnulOfrRequest = MsgHelper.Serializer(mnulOfr);
+            return RequestMessage<MnulOfr>(SvrId, "MNUL_OFR", mnulOfrRequest, "JSON");
         }
 
         /// <summary>
@@ -68,8 +68,8 @@ namespace Ats.DAL.CEDA.Pricing
         /// <returns></returns>
         public AtsMsg<RskPremPntdif> RskPremPntdif(RskPremPntdif rskPremPntdif)
         {
-            string rskPremPntdifPntdifRequest = MsgHelper.Serializer(rskPremPntdif);
-            return RequestMessage<RskPremPntdif>(SvrId, "RSK_PREM_PNTDIF", rskPremPntdifPntdifRequest, "JSON");
+            string rskPremPntdifRequest = MsgHelper.Serializer(rskPremPntdif);
+            return RequestMessage<RskPremPntdif>(SvrId, "RSK_PREM_PNTDIF", rskPremPntdifRequest, "JSON");
         }
 
         /// <summary>
@@ -92,8 +92,8 @@ namespace Ats.DAL.CEDA.Pricing
         /// <returns></returns>
         public AtsMsg<StatusAdj> StatusAdj(StatusAdj statusAdj)
         {
-            string log = MsgHelper.Serializer(statusAdj);
-            return RequestMessage<StatusAdj>(SvrId, "FEED_STATUS", log, "JSON");
+            string request = MsgHelper.Serializer(statusAdj);
+            return RequestMessage<StatusAdj>(SvrId, "FEED_STATUS", request, "JSON");
         }
 
         /// <summary>
@@ -103,8 +103,8 @@ namespace Ats.DAL.CEDA.Pricing
         /// <returns></returns>
         public AtsMsg<List<OfrRate>> GetOfrRates(RParas rParases)
         {
-            string log = MsgHelper.Serializer(rParases);
-            return RequestMessage<List<OfrRate>>(SvrId, "QUOTESPREAD.LAST", log, "JSON");
+            string request = MsgHelper.Serializer(rParases);
+            return RequestMessage<List<OfrRate>>(SvrId, "QUOTESPREAD.LAST", request, "JSON");
         }
 
         /// <summary>

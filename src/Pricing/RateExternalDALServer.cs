@@ -47,11 +47,11 @@ namespace Ats.DAL.CEDA.Pricing
             {
                 string jsonMsg = "";
                 bool isGZip = false;
-                string talType = "JSON";
+                string msgType = "JSON";
 
                 if (msg.MessageBody.haseField(Dictionary.PriceExternal.MSG_TYPE) != 0)
                 {
-                    talType = msg.MessageBody.getString(Dictionary.PriceExternal.MSG_TYPE);
+                    msgType = msg.MessageBody.getString(Dictionary.PriceExternal.MSG_TYPE);
                 }
 
                 if (msg.MessageBody.haseField(Dictionary.PriceExternal.IS_IZP) != 0)
@@ -75,11 +75,11 @@ namespace Ats.DAL.CEDA.Pricing
                 if (!string.IsNullOrEmpty(jsonMsg))
                 {
                     // Any MSG_TYPE other than JSON, JSONLIST or ATSFEED leaves Body unset.
-                    if (talType == "JSON" || talType == "JSONLIST")
+                    if (msgType == "JSON" || msgType == "JSONLIST")
                     {
                         atsMsg.Body = MsgHelper.Deserialize<ExtOfrPrice>(jsonMsg, Ats.Foundation.Message.Serializer.MsgSerializerType.JSON);
                     }
-                    if (talType == "ATSFEED")
+                    if (msgType == "ATSFEED")
                     {
                         atsMsg.Body = MsgHelper.Deserialize<ExtOfrPrice>(jsonMsg, Ats.Foundation.Message.Serializer.MsgSerializerType.FIX);
                     }

@@ -56,7 +56,7 @@ namespace Ats.DAL.CEDA.PricingSvr
             {
                 string jsonMsg = "";
                 bool isGzip = false;
-                string talType = "JSON";
+                string msgType = "JSON";
                 // SendTime is copied before decoding, so it is kept even when the payload is
                 // empty.
                 if (msg.MessageBody.haseField(Dictionary.PriceExternal.SEND_TIME) != 0)
@@ -65,7 +65,7 @@ namespace Ats.DAL.CEDA.PricingSvr
                 }
                 if (msg.MessageBody.haseField(Dictionary.PriceExternal.MSG_TYPE) != 0)
                 {
-                    talType = msg.MessageBody.getString(Dictionary.PriceExternal.MSG_TYPE);
+                    msgType = msg.MessageBody.getString(Dictionary.PriceExternal.MSG_TYPE);
                 }
                 if (msg.MessageBody.haseField(Dictionary.PriceExternal.IS_IZP) != 0)
                 {
@@ -106,9 +106,9 @@ namespace Ats.DAL.CEDA.PricingSvr
                         // replacing the incremental body set above.
                         if (mt.IndexOf("W") >= 0)
                         {
-                            MarketDataSnapshotFullRefresh tempMD = MsgHelper.Deserialize<MarketDataSnapshotFullRefresh>(jsonMsg, MsgSerializerType);
-                            tempMD.Symbol = tempMD.SecurityID.Split(new char[] { '=' })[0];
-                            atsMsg.Body = tempMD;
+                            MarketDataSnapshotFullRefresh snapshot = MsgHelper.Deserialize<MarketDataSnapshotFullRefresh>(jsonMsg, MsgSerializerType);
+                            snapshot.Symbol = snapshot.SecurityID.Split(new char[] { '=' })[0];
+                            atsMsg.Body = snapshot;
                         }
                     }
                 }

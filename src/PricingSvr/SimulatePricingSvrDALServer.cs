@@ -15,8 +15,8 @@ namespace Ats.DAL.CEDA.PricingSvr
     {
         public string SvrId { get; set; }
         private bool isStop = false;
-        private List<string> lt = new List<string>();
-        private AutoResetEvent are = new AutoResetEvent(false);
+        private List<string> subscribedTopics = new List<string>();
+        private AutoResetEvent topicsAdded = new AutoResetEvent(false);
         /// <summary>
         /// The generator thread starts at construction and waits until the first subscription
         /// arrives.
@@ -61,14 +61,14 @@ namespace Ats.DAL.CEDA.PricingSvr
             {
                 // Blocks while nothing is subscribed; SubScribePricing signals the event after
                 // adding topics.
-                if (lt.Count == 0)
+                if (subscribedTopics.Count == 0)
                 {
-                    are.WaitOne();
+                    topicsAdded.WaitOne();
                 }
                 // Works on a snapshot of the list so topics added mid-pass wait for the next pass.
-                string[] _lt;
-                lock (lt) _lt = lt.ToArray();
-                foreach (string s in _lt)
+                string[] current;
+                lock (subscribedTopics) current = subscribedTopics.ToArray();
+                foreach (string s in current)
                 {
                     createMi(s);
                 }
@@ -97,8 +97,8 @@ namespace Ats.DAL.CEDA.PricingSvr
                 createMd(s);
             }
             // Duplicate topics are kept, so a topic subscribed twice gets two updates per round.
-            lock (lt) lt.AddRange(topics);
-            are.Set();
+            lock (subscribedTopics) subscribedTopics.AddRange(topics);
+            topicsAdded.Set();
         }
 
         public void UnSubScribePricing(string[] topics)
@@ -122,10 +122,10 @@ namespace Ats.DAL.CEDA.PricingSvr
             // Topic needs at least two dot-separated parts, with the feed letter next to last and
             // the symbol last; e.g. "PX.B.EURUSD" gives symbol EURUSD, feed Bilateral and
             // SecurityID "EURUSD=B". A single-part topic throws IndexOutOfRangeException.
-            string[] temp = symbol.Split('.');
-            md.Symbol = temp[temp.Length - 1];
+            string[] parts = symbol.Split('.');
+            md.Symbol = parts[parts.Length - 1];
             // Letters other than B or C leave MDFeedType unset.
-            switch (temp[temp.Length - 2])
+            switch (parts[parts.Length - 2])
             {
                 case "B":
                     md.MDFeedType = "Bilateral";
@@ -134,7 +134,7 @@ namespace Ats.DAL.CEDA.PricingSvr
                     md.MDFeedType = "Crossing";
                     break;
             }
-            md.SecurityID = md.Symbol + "=" + temp[temp.Length - 2];
+            md.SecurityID = md.Symbol + "=" + parts[parts.Length - 2];
 
             // A new Random per call is seeded from the clock, so calls in quick succession may
             // produce identical values.
@@ -145,14 +145,14 @@ namespace Ats.DAL.CEDA.PricingSvr
             {
                 MarketDataSnapshotFullRefresh.GNoMDEntries entry = new MarketDataSnapshotFullRefresh.GNoMDEntries();
                 entry.MDEntryType = MDEntryType.BID;
-                MarketDataSnapshotFullRefresh.GNoMDEntries tltlentry = new MarketDataSnapshotFullRefresh.GNoMDEntries();
-                tltlentry.MDEntryType = MDEntryType.BID;
+                MarketDataSnapshotFullRefresh.GNoMDEntries summaryEntry = new MarketDataSnapshotFullRefresh.GNoMDEntries();
+                summaryEntry.MDEntryType = MDEntryType.BID;
                 // Prices are 4000 to 4999 and sizes 1 to 49, both as strings.
-                tltlentry.FirstPx = rdm.Next(4000, 5000).ToString();
-                tltlentry.LowPx = rdm.Next(4000, 5000).ToString();
-                tltlentry.HighPx = rdm.Next(4000, 5000).ToString();
-                tltlentry.LastPx = rdm.Next(4000, 5000).ToString();
-                tltlentry.Text = "1D";
+                summaryEntry.FirstPx = rdm.Next(4000, 5000).ToString();
+                summaryEntry.LowPx = rdm.Next(4000, 5000).ToString();
+                summaryEntry.HighPx = rdm.Next(4000, 5000).ToString();
+                summaryEntry.LastPx = rdm.Next(4000, 5000).ToString();
+                summaryEntry.Text = "1D";
                 // Only the top level is marked "T", and only it is followed by an extra "1D"
                 // summary entry.
                 if (i == 0) entry.Text = "T";
@@ -162,7 +162,7 @@ namespace Ats.DAL.CEDA.PricingSvr
                 entry.MarketDepth = i + 1;
                 md.NoMDEntries.Add(entry);
                 if (i == 0)
-                    md.NoMDEntries.Add(tltlentry);
+                    md.NoMDEntries.Add(summaryEntry);
             }
 
             // The offer depth is reused by the settlement and trade loops below, so all three have
@@ -171,13 +171,13 @@ namespace Ats.DAL.CEDA.PricingSvr
             for (int i = 0; i < depth; i++)
             {
                 MarketDataSnapshotFullRefresh.GNoMDEntries entry = new MarketDataSnapshotFullRefresh.GNoMDEntries();
-                MarketDataSnapshotFullRefresh.GNoMDEntries tltlentry = new MarketDataSnapshotFullRefresh.GNoMDEntries();
-                tltlentry.MDEntryType = MDEntryType.OFFER;
-                tltlentry.FirstPx = rdm.Next(4000, 5000).ToString();
-                tltlentry.LowPx = rdm.Next(4000, 5000).ToString();
-                tltlentry.HighPx = rdm.Next(4000, 5000).ToString();
-                tltlentry.LastPx = rdm.Next(4000, 5000).ToString();
-                tltlentry.Text = "1D";
+                MarketDataSnapshotFullRefresh.GNoMDEntries summaryEntry = new MarketDataSnapshotFullRefresh.GNoMDEntries();
+                summaryEntry.MDEntryType = MDEntryType.OFFER;
+                summaryEntry.FirstPx = rdm.Next(4000, 5000).ToString();
+                summaryEntry.LowPx = rdm.Next(4000, 5000).ToString();
+                summaryEntry.HighPx = rdm.Next(4000, 5000).ToString();
+                summaryEntry.LastPx = rdm.Next(4000, 5000).ToString();
+                summaryEntry.Text = "1D";
                 if (i == 0) entry.Text = "T";
                 entry.MDEntryType = MDEntryType.OFFER;
                 entry.FirstPx = rdm.Next(4000, 5000).ToString();
@@ -190,7 +190,7 @@ namespace Ats.DAL.CEDA.PricingSvr
                 entry.MarketDepth = i + 1;
                 md.NoMDEntries.Add(entry);
                 if (i == 0)
-                    md.NoMDEntries.Add(tltlentry);
+                    md.NoMDEntries.Add(summaryEntry);
             }
             for (int i = 0; i < depth; i++)
             {
@@ -239,9 +239,9 @@ namespace Ats.DAL.CEDA.PricingSvr
             MarketDataIncrementalRefresh md = new MarketDataIncrementalRefresh();
             md.NoMDEntries = new List<MarketDataIncrementalRefresh.GNoMDEntries>();
             md.MDBookType = MDBookType.Price_Depth;
-            string[] temp = symbol.Split('.');
-            md.Symbol = temp[temp.Length - 1];
-            switch (temp[temp.Length - 2])
+            string[] parts = symbol.Split('.');
+            md.Symbol = parts[parts.Length - 1];
+            switch (parts[parts.Length - 2])
             {
                 case "B":
                     md.MDFeedType = "Bilateral";
@@ -250,7 +250,7 @@ namespace Ats.DAL.CEDA.PricingSvr
                     md.MDFeedType = "Crossing";
                     break;
             }
-            md.SecurityID = md.Symbol + "=" + temp[temp.Length - 2];
+            md.SecurityID = md.Symbol + "=" + parts[parts.Length - 2];
 
             Random rdm = new Random();
             int depth = rdm.Next(1, 5);
@@ -258,15 +258,15 @@ namespace Ats.DAL.CEDA.PricingSvr
             {
                 MarketDataIncrementalRefresh.GNoMDEntries entry = new MarketDataIncrementalRefresh.GNoMDEntries();
                 entry.MDEntryType = MDEntryType.BID;
-                MarketDataIncrementalRefresh.GNoMDEntries tltlentry = new MarketDataIncrementalRefresh.GNoMDEntries();
-                tltlentry.MDEntryType = MDEntryType.BID;
-                tltlentry.Text = "1D";
-                tltlentry.FirstPx = rdm.Next(4000, 5000).ToString();
-                tltlentry.LowPx = rdm.Next(4000, 5000).ToString();
-                tltlentry.HighPx = rdm.Next(4000, 5000).ToString();
+                MarketDataIncrementalRefresh.GNoMDEntries summaryEntry = new MarketDataIncrementalRefresh.GNoMDEntries();
+                summaryEntry.MDEntryType = MDEntryType.BID;
+                summaryEntry.Text = "1D";
+                summaryEntry.FirstPx = rdm.Next(4000, 5000).ToString();
+                summaryEntry.LowPx = rdm.Next(4000, 5000).ToString();
+                summaryEntry.HighPx = rdm.Next(4000, 5000).ToString();
                 if (i == 0) entry.Text = "T";
                 entry.MDEntryPx = rdm.Next(4000, 5000).ToString();
-                tltlentry.LastPx = rdm.Next(4000, 5000).ToString();
+                summaryEntry.LastPx = rdm.Next(4000, 5000).ToString();
                 entry.MDEntrySize = rdm.Next(1, 50).ToString();
                 entry.MDEntryTime = DateTime.Now.ToString("yyyyMMdd HH:mm:ss");
                 entry.MarketDepth = i + 1;
@@ -287,7 +287,7 @@ namespace Ats.DAL.CEDA.PricingSvr
                 }
                 md.NoMDEntries.Add(entry);
                 if (i == 0)
-                    md.NoMDEntries.Add(tltlentry);
+                    md.NoMDEntries.Add(summaryEntry);
             }
 
             depth = rdm.Next(1, 5);
@@ -295,13 +295,13 @@ namespace Ats.DAL.CEDA.PricingSvr
             {
                 MarketDataIncrementalRefresh.GNoMDEntries entry = new MarketDataIncrementalRefresh.GNoMDEntries();
                 entry.MDEntryType = MDEntryType.OFFER;
-                MarketDataIncrementalRefresh.GNoMDEntries tltlentry = new MarketDataIncrementalRefresh.GNoMDEntries();
-                tltlentry.MDEntryType = MDEntryType.OFFER;
-                tltlentry.Text = "1D";
-                tltlentry.FirstPx = rdm.Next(4000, 5000).ToString();
-                tltlentry.LowPx = rdm.Next(4000, 5000).ToString();
-                tltlentry.HighPx = rdm.Next(4000, 5000).ToString();
-                tltlentry.LastPx = rdm.Next(4000, 5000).ToString();
+                MarketDataIncrementalRefresh.GNoMDEntries summaryEntry = new MarketDataIncrementalRefresh.GNoMDEntries();
+                summaryEntry.MDEntryType = MDEntryType.OFFER;
+                summaryEntry.Text = "1D";
+                summaryEntry.FirstPx = rdm.Next(4000, 5000).ToString();
+                summaryEntry.LowPx = rdm.Next(4000, 5000).ToString();
+                summaryEntry.HighPx = rdm.Next(4000, 5000).ToString();
+                summaryEntry.LastPx = rdm.Next(4000, 5000).ToString();
                 if (i == 0) entry.Text = "T";
                 entry.MDEntryPx = rdm.Next(4000, 5000).ToString();
                 entry.MDEntrySize = rdm.Next(1, 50).ToString();
