@@ -106,28 +106,28 @@ namespace Ats.DAL.CEDA.ALGO
                     if ("rn.algo.c" != destination)
                     {
                         LogHelper.Debug("ExecutionReport:" + message);
-                        var Body = MsgHelper.Deserialize<ExecutionReport>(message, MsgSerializerType);
+                        var report = MsgHelper.Deserialize<ExecutionReport>(message, MsgSerializerType);
                         //根据不同的topic,用不同的MsgType,方便订阅和取消订阅
                         if (destination.StartsWith("rn.algo.s"))
                         {
-                            Body.StandardHeader.MsgType = "s";
+                            report.StandardHeader.MsgType = "s";
 
                         }
                         else if (destination.StartsWith("rn.algo.v"))
                         {
-                            Body.StandardHeader.MsgType = "v";
+                            report.StandardHeader.MsgType = "v";
                         }
                         else if (destination.StartsWith("rn.algo.e"))
                         {
-                            Body.StandardHeader.MsgType = "e";
+                            report.StandardHeader.MsgType = "e";
                         }
-                        atsMsg.Body = Body;
+                        atsMsg.Body = report;
                     }
                     else
                     {
                         // Raised through OnDALOrderCancelReject as well as returned.
-                        var Body = MsgHelper.Deserialize<OrderCancelReject>(message, MsgSerializerType);
-                        atsMsg.Body = Body;
+                        var reject = MsgHelper.Deserialize<OrderCancelReject>(message, MsgSerializerType);
+                        atsMsg.Body = reject;
                         onDALOrderCancelReject(atsMsg);
                     }
 

@@ -78,8 +78,8 @@ namespace Ats.DAL.CEDA.APS
 
                     // Payloads are parsed with this server's configured MsgSerializerType, not the
                     // SERIALIZE_TYPE field read above.
-                    MarketDataSnapshotFullRefresh foot = MsgHelper.Deserialize<MarketDataSnapshotFullRefresh>(message, MsgSerializerType);
-                    atsMsg.Body = foot;
+                    MarketDataSnapshotFullRefresh snapshot = MsgHelper.Deserialize<MarketDataSnapshotFullRefresh>(message, MsgSerializerType);
+                    atsMsg.Body = snapshot;
 
                 }
 

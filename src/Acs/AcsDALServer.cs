@@ -41,17 +41,17 @@ namespace Ats.DAL.CEDA.Acs
                // Only CONNECTED and CLOSED publish a status. Any other event status is ignored,
                // and nothing is sent.
                var result = AtsMsgHelper.CreateAtsMessage<object>();
-               ServerStatus statuss = new ServerStatus() { ServerName = "Acs" };
-               result.Body = statuss;
+               ServerStatus serverStatus = new ServerStatus() { ServerName = "Acs" };
+               result.Body = serverStatus;
                switch (status)
                {
                     case MQIIIEventStatus.CONNECTED:
-                         statuss.Status = Model.Acs.Status.Sucess;
+                         serverStatus.Status = Model.Acs.Status.Sucess;
                          LogHelper.Info(appName + " Connection Sucess");
                          onData(result);
                          break;
                     case MQIIIEventStatus.CLOSED:
-                         statuss.Status = Model.Acs.Status.Faile;
+                         serverStatus.Status = Model.Acs.Status.Faile;
                          LogHelper.Info(appName + " Connection Closed");
                          onData(result);
                          break;
@@ -71,8 +71,8 @@ namespace Ats.DAL.CEDA.Acs
           public void OnEventACS(Model.Acs.Status status)
           {
                var result = AtsMsgHelper.CreateAtsMessage<object>();
-               ServerStatus statuss = new ServerStatus() { ServerName = "Acs", Status = status };
-               result.Body = statuss;
+               ServerStatus serverStatus = new ServerStatus() { ServerName = "Acs", Status = status };
+               result.Body = serverStatus;
                onData(result);
           }
 
@@ -83,8 +83,8 @@ namespace Ats.DAL.CEDA.Acs
                // marked Sucess. Empty segments are dropped, so "a||b" gives two entries. An empty
                // body gives an empty list.
                var body = msg.MessageBody.getString(FieldBody);
-               List<ServerStatus> statuss = new List<ServerStatus>();
-               result.Body = statuss;
+               List<ServerStatus> statuses = new List<ServerStatus>();
+               result.Body = statuses;
                if (!string.IsNullOrEmpty(body))
                {
                     string[] servers = body.Split(new string[] { "|" }, System.StringSplitOptions.RemoveEmptyEntries);
@@ -92,8 +92,8 @@ namespace Ats.DAL.CEDA.Acs
                     {
                          foreach (var j in servers)
                          {
-                              ServerStatus statu = new ServerStatus() { ServerName = j, Status = Model.Acs.Status.Sucess };
-                              statuss.Add(statu);
+                              ServerStatus serverStatus = new ServerStatus() { ServerName = j, Status = Model.Acs.Status.Sucess };
+                              statuses.Add(serverStatus);
                          }
                     }
                }

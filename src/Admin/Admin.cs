@@ -20,9 +20,9 @@ namespace Ats.DAL.CEDA.Admin
         {
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
             // Assumes msg and field 3 are present; a null message throws here.
-            var FixFSSTR = msg.MessageBody.getGZIPString(FieldCons.MESSAGE);
-            FixFS FixFS = MsgHelper.Deserialize<FixFS>(FixFSSTR);
-            atsMsg.Body = FixFS;
+            var fixFSText = msg.MessageBody.getGZIPString(FieldCons.MESSAGE);
+            FixFS fixFS = MsgHelper.Deserialize<FixFS>(fixFSText);
+            atsMsg.Body = fixFS;
             return atsMsg;
         }
 
@@ -65,8 +65,8 @@ namespace Ats.DAL.CEDA.Admin
         public override AtsMsg<object> CEDAToAtsMsg(com.adaptiveMQ2.message.Message msg)
         {
             AtsMsg<object> atsMsg = AtsMsgHelper.CreateAtsMessage<object>();
-            var AlertSTR = msg.MessageBody.getGZIPString(FieldCons.MESSAGE);
-           OfrWninfTbl alert = MsgHelper.Deserialize<OfrWninfTbl>(AlertSTR);
+            var alertText = msg.MessageBody.getGZIPString(FieldCons.MESSAGE);
+           OfrWninfTbl alert = MsgHelper.Deserialize<OfrWninfTbl>(alertText);
             atsMsg.Body = alert;
             return atsMsg;
         }

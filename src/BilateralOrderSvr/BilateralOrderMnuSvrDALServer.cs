@@ -79,8 +79,8 @@ namespace Ats.DAL.CEDA.BilateralOrderSvr
 
                         // The header is read from a BaseBusiness view first, and the payload is
                         // then parsed again as the type that MsgType selects.
-                        var Body = MsgHelper.Deserialize<BaseBusiness>(message);
-                        switch (Body.StandardHeader.MsgType)
+                        var business = MsgHelper.Deserialize<BaseBusiness>(message);
+                        switch (business.StandardHeader.MsgType)
                         {
                             case "AI":
                                 atsMsg.Body = MsgHelper.Deserialize<QuoteStatusReport>(message);

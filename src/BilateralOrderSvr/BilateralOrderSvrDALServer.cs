@@ -154,8 +154,8 @@ namespace Ats.DAL.CEDA.BilateralOrderSvr
                         // First deserializes as BaseBusiness only to read StandardHeader.MsgType,
                         // then deserializes again as the concrete type. A payload without a header
                         // makes this lookup throw.
-                        var Body = MsgHelper.Deserialize<BaseBusiness>(message);
-                        switch (Body.StandardHeader.MsgType)
+                        var business = MsgHelper.Deserialize<BaseBusiness>(message);
+                        switch (business.StandardHeader.MsgType)
                         {
                             // AI maps to QuoteStatusReport, R to QuoteRequest, S to Quote, AJ to
                             // QuoteResponse and 8 to ExecutionReport; unknown types keep the

@@ -27,16 +27,16 @@ namespace Ats.DAL.CEDA.DealMatch
             // Full match, partial match and withdraw differ only in this topic; all three go to
             // SvrId as JSON.
             string topic = "ATS.DEALPROCESS.LERDEALMATCH";
-            AtsMsg<DealMatchInfoResponse> bak = this.RequestMessage<DealMatchInfoResponse>(SvrId,
+            AtsMsg<DealMatchInfoResponse> response = this.RequestMessage<DealMatchInfoResponse>(SvrId,
             topic,
             dmMessage,
             MsgHelper.FORMAT_JSON);
             string status = "";
             // An absent reply body yields an empty string, so callers cannot tell it apart from a
             // reply whose code is empty.
-            if (bak.Body != null)
+            if (response.Body != null)
             {
-                status = bak.Body.Code;
+                status = response.Body.Code;
             }
             return status;
         }
@@ -47,14 +47,14 @@ namespace Ats.DAL.CEDA.DealMatch
         public string RequestPartialMatchInfo(string dmMessage)
         {
             string topic = "ATS.DEALPROCESS.PARTIALMATCH";
-            AtsMsg<DealMatchInfoResponse> bak = this.RequestMessage<DealMatchInfoResponse>(SvrId,
+            AtsMsg<DealMatchInfoResponse> response = this.RequestMessage<DealMatchInfoResponse>(SvrId,
             topic,
             dmMessage,
             MsgHelper.FORMAT_JSON);
             string status = "";
-            if (bak.Body != null)
+            if (response.Body != null)
             {
-                status = bak.Body.Code;
+                status = response.Body.Code;
             }
             return status;
         }
@@ -65,14 +65,14 @@ namespace Ats.DAL.CEDA.DealMatch
         public string RequestWithDrawMatchInfo(string dmMessage)
         {
             string topic = "ATS.DEALPROCESS.WITHDRAW";
-            AtsMsg<DealMatchInfoResponse> bak = this.RequestMessage<DealMatchInfoResponse>(SvrId,
+            AtsMsg<DealMatchInfoResponse> response = this.RequestMessage<DealMatchInfoResponse>(SvrId,
             topic,
             dmMessage,
             MsgHelper.FORMAT_JSON);
             string status = "";
-            if (bak.Body != null)
+            if (response.Body != null)
             {
-                status = bak.Body.Code;
+                status = response.Body.Code;
             }
             return status;
         }

@@ -69,9 +69,9 @@ namespace Ats.DAL.CEDA.MarginSvr
         /// 客户配额信息
         /// </summary>
         public event Action<List<YgCaBalanceInfo>> OnCaBalanceInfo;
-        private void OnDALCaBalanceInfo(List<YgCaBalanceInfo> infost)
+        private void OnDALCaBalanceInfo(List<YgCaBalanceInfo> infos)
         {
-            if (infost != null && OnCaBalanceInfo != null)                OnCaBalanceInfo(infost);
+            if (infos != null && OnCaBalanceInfo != null)                OnCaBalanceInfo(infos);
         }
         /// <summary>
         /// 审批:已占用额度
@@ -218,11 +218,11 @@ namespace Ats.DAL.CEDA.MarginSvr
                         }
                         else if (topic.StartsWith("YG.ACCOUNTBALANCE."))
                         {
-                            YgLimitInfo lf = MsgHelper.Deserialize<YgLimitInfo>(msgstr);
+                            YgLimitInfo limitInfo = MsgHelper.Deserialize<YgLimitInfo>(msgstr);
                             // This event fires before Body is set, and it carries the typed
                             // object, not the wrapper.
-                            OnDALLimitInfo(lf);
-                            atsMsg.Body = lf;
+                            OnDALLimitInfo(limitInfo);
+                            atsMsg.Body = limitInfo;
                         }
                         else if (topic.StartsWith("YG.CLIENTACCOUNTBALANCE."))
                         {
@@ -235,8 +235,8 @@ namespace Ats.DAL.CEDA.MarginSvr
                         {
                             // Any topic not matched above is read as a margin message, so a new
                             // push topic needs its own branch placed before this one.
-                            YmMargin ym = MsgHelper.Deserialize<YmMargin>(msgstr);
-                            atsMsg.Body = ym;
+                            YmMargin margin = MsgHelper.Deserialize<YmMargin>(msgstr);
+                            atsMsg.Body = margin;
                         }
 
                     }

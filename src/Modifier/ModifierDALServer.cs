@@ -90,12 +90,12 @@ namespace Ats.DAL.CEDA.Modifier
             bool isUser = true;
             // The user name is the second-to-last segment of the topic, e.g.
             // "ats.yukon.admin.modifiers.alice.SH" gives "alice".
-            var sub = topic.Split('.');
+            var parts = topic.Split('.');
             // A topic with fewer than two segments makes the index negative and throws.
-            var head = sub[sub.Length - 2];
+            var userName = parts[parts.Length - 2];
             // The comparison is case-sensitive, so any difference in case sends the push to
             // DALModifier2.
-            if (head != LocalEnv.UserInfo.UserName)
+            if (userName != LocalEnv.UserInfo.UserName)
             {
                 isUser = false;
             }

@@ -14,7 +14,7 @@ namespace Ats.DAL.CEDA.PABSvr
     /// </summary>
     public class PABServerDALServer : BaseDALServer, IPABSvrDALServer
     {
-        ///<sumarry>服务编码</sumarry>
+        /// <summary>服务编码</summary>
         public string SvrId { get; set; }
 
         /// <summary>

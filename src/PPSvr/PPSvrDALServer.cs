@@ -26,10 +26,10 @@ namespace Ats.DAL.CEDA.PPSvr
         {
             // The request travels as a JSON string, so every field of the card object has to be
             // serializable by MsgHelper.
-            string paramer = MsgHelper.Serializer<ResqBank>(tc);
+            string param = MsgHelper.Serializer<ResqBank>(tc);
             // Each card operation is told apart only by its topic code on the same service, so
             // keep every code unique to the server-side handler it targets.
-            return RequestMessage<RespBank>(SvrId, "YM.P.B.A", paramer, "JSON");
+            return RequestMessage<RespBank>(SvrId, "YM.P.B.A", param, "JSON");
         }
 
 
@@ -40,38 +40,38 @@ namespace Ats.DAL.CEDA.PPSvr
         /// </summary>
         public AtsMsg<RespSelect> reqSelectCard(ResqSelect tc)
         {
-            string paramer = MsgHelper.Serializer<ResqSelect>(tc);
-            return RequestMessage<RespSelect>(SvrId, "YM.P.B.F", paramer, "JSON");
+            string param = MsgHelper.Serializer<ResqSelect>(tc);
+            return RequestMessage<RespSelect>(SvrId, "YM.P.B.F", param, "JSON");
         }
 
 
         public AtsMsg<RespBank> reqAlterCard(ResqAlter tc) 
         {
-            string paramer = MsgHelper.Serializer<ResqAlter>(tc);
-            return RequestMessage<RespBank>(SvrId, "YM.P.B.U", paramer, "JSON");
+            string param = MsgHelper.Serializer<ResqAlter>(tc);
+            return RequestMessage<RespBank>(SvrId, "YM.P.B.U", param, "JSON");
         }
 
         public AtsMsg<RespBank> reqDeleteCard(ResqDelete tc) 
         {
-            string paramer = MsgHelper.Serializer<ResqDelete>(tc);
-            return RequestMessage<RespBank>(SvrId, "YM.P.B.D", paramer, "JSON");
+            string param = MsgHelper.Serializer<ResqDelete>(tc);
+            return RequestMessage<RespBank>(SvrId, "YM.P.B.D", param, "JSON");
         }
 
 
         public AtsMsg<RespBank> reqIntoGold(ResqIntoGold tc) 
         {
-            string paramer = MsgHelper.Serializer<ResqIntoGold>(tc);
-            return RequestMessage<RespBank>(SvrId, "YM.P.B.I", paramer, "JSON");
+            string param = MsgHelper.Serializer<ResqIntoGold>(tc);
+            return RequestMessage<RespBank>(SvrId, "YM.P.B.I", param, "JSON");
         }
         public AtsMsg<RespBank> reqGold(ResqGold tc)
         {
-            string paramer = MsgHelper.Serializer<ResqGold>(tc);
-            return RequestMessage<RespBank>(SvrId, "YM.P.B.O", paramer, "JSON");
+            string param = MsgHelper.Serializer<ResqGold>(tc);
+            return RequestMessage<RespBank>(SvrId, "YM.P.B.O", param, "JSON");
         }
         public AtsMsg<RespBank> reqApprove(ResqApprove tc) 
         {
-            string paramer = MsgHelper.Serializer<ResqApprove>(tc);
-            return RequestMessage<RespBank>(SvrId, "YM.P.O.I", paramer, "JSON");
+            string param = MsgHelper.Serializer<ResqApprove>(tc);
+            return RequestMessage<RespBank>(SvrId, "YM.P.O.I", param, "JSON");
         }
 
         /// <summary>
@@ -80,8 +80,8 @@ namespace Ats.DAL.CEDA.PPSvr
         /// </summary>
         public AtsMsg<RespFeeAmount> reqFeeAmount(ResqFeeAmount tc)
         {
-            string paramer = MsgHelper.Serializer<ResqFeeAmount>(tc);
-            return RequestMessage<RespFeeAmount>(SvrId, "YM.P.O.I", paramer, "JSON");
+            string param = MsgHelper.Serializer<ResqFeeAmount>(tc);
+            return RequestMessage<RespFeeAmount>(SvrId, "YM.P.O.I", param, "JSON");
         }
 
         /// <summary>
@@ -90,8 +90,8 @@ namespace Ats.DAL.CEDA.PPSvr
         /// </summary>
         public AtsMsg<YgFeeTrialRequest> ReqFeeTrial(YgFeeTrialRequest request)
         {
-            string paramer = MsgHelper.Serializer<YgFeeTrialRequest>(request);
-            return RequestMessage<YgFeeTrialRequest>(SvrId, "YG_FEETRIAL", paramer, "JSON");
+            string param = MsgHelper.Serializer<YgFeeTrialRequest>(request);
+            return RequestMessage<YgFeeTrialRequest>(SvrId, "YG_FEETRIAL", param, "JSON");
         }
 
 

@@ -164,8 +164,8 @@ namespace Ats.DAL.CEDA.RateInternal
                             case (int)MsgCompressType.COMPRESS_ZIP:
                                 // The ZIP case reads the blob field rather than BLOCKMSG and
                                 // unzips the raw bytes.
-                                byte[] comppressBytes = recMsg.MessageBody.getBlobField();
-                                blobmsg = com.adaptiveMQ2.utils.Utils.ungzipByte(comppressBytes);
+                                byte[] compressedBytes = recMsg.MessageBody.getBlobField();
+                                blobmsg = com.adaptiveMQ2.utils.Utils.ungzipByte(compressedBytes);
                                 break;
                             case (int)MsgCompressType.COMPRESS_GZIP:
                                 blobmsg = recMsg.MessageBody.getGZIPString(MsgTag.BLOCKMSG);
