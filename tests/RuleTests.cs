@@ -18,7 +18,7 @@ using static Ats.DAL.CEDA.Tests.Bus;
 namespace Ats.DAL.CEDA.Tests
 {
     /// <summary>
-    /// The rules the jobs rest on: BaseDALServer.RequestMessage, the push pipeline and the feed codec.
+    /// The rules the services rest on: BaseDALServer.RequestMessage, the push pipeline and the feed codec.
     /// </summary>
     public class RuleTests
     {

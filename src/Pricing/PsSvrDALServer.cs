@@ -16,7 +16,7 @@ namespace Ats.DAL.CEDA.Pricing
         public string SvrId { get; set; }
         public AtsMsg<List<FuncReply>> RequestFunc(FuncRequest request)
         {
-            // No file names the function topic; it follows the class's PESVR.<area>.R pattern.
+            // The function topic follows the PESVR.<area>.R pattern of the other requests.
             string s = MsgHelper.Serializer(request);
             LogHelper.Info("RequestFunc -> " + s);
             return RequestMessage<List<FuncReply>>(SvrId, "PESVR.FUNC.R", s, "JSON");

@@ -43,11 +43,12 @@ using OptionModel = Ats.Model.OptionSvr;
 namespace Ats.DAL.CEDA.Tests
 {
     /// <summary>
-    /// One test a job (JOBS.md rows 24 to 45), each through the DAL class on the stand-in bus.
+    /// Option, bank, pricing, rate, risk, settlement and user-check services, each through its DAL
+    /// class on the stand-in bus.
     /// </summary>
-    public class JobTests2
+    public class PricingRiskAndSettlementServerTests
     {
-        public JobTests2()
+        public PricingRiskAndSettlementServerTests()
         {
             SignIn();
         }
@@ -61,7 +62,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job24_OptionPricing()
+        public void OptionPricing()
         {
             var pricing = Echo("OptPricingSvr");
             var xs = Echo("OptXsSvr");
@@ -75,7 +76,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job25_OptionBackTests()
+        public void OptionBackTests()
         {
             var requests = Echo("OptionBtSvr");
             var dal = new OptionBtSvrDALService();
@@ -97,7 +98,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job26_OptionPositions()
+        public void OptionPositions()
         {
             var requests = ServeList("OptionSvr");
             var dal = new OptionSvrDALService();
@@ -114,7 +115,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job27_PabCashAndTraderSignIn()
+        public void PabCashAndTraderSignIn()
         {
             var requests = Serve("PabSvr", r => r.Destination.StartsWith("YM.PABCASH.")
                 ? JsonConvert.SerializeObject(new { balance = 100 + (int)Json(r)["amount"] })
@@ -126,7 +127,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job28_PositionWarningsForThisLocation()
+        public void PositionWarningsForThisLocation()
         {
             var requests = Serve("WarnSvr", r => (string)Json(r)["Location"] == "SH" ? "{\"Code\":\"0000\",\"Data\":[" + Pushed + ",{}]}" : "{\"Code\":\"0001\"}");
             var dal = new PositionWarningDALServer { SvrId = "WarnSvr" };
@@ -144,7 +145,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job29_BankCardsAndFees()
+        public void BankCardsAndFees()
         {
             var requests = Echo("PPSvr");
             var dal = new PPSvrDALServer { SvrId = "PPSvr" };
@@ -162,7 +163,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job30_PriceFeedIncrementsAndSnapshots()
+        public void PriceFeedIncrementsAndSnapshots()
         {
             var dal = new PriceFeedSvrDALServer { SvrId = "FeedPxSvr" };
             var got = Capture(dal);
@@ -175,7 +176,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job31_CasPricing()
+        public void CasPricing()
         {
             var requests = Echo("CasSvr");
             Assert.Equal(Id, Get(Assert.IsType<TRFXOResult>(new CasSvrDALServer { SvrId = "CasSvr" }.RequestPricing(Set(new TRFXOParam())).Body)));
@@ -184,7 +185,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job32_CurvesAndPricingEngine()
+        public void CurvesAndPricingEngine()
         {
             var requests = Serve("PeSvr", r => r.Destination == "PESVR.PRICING.R" ? Paras(r) : "[" + Paras(r) + "]");
             var dal = new PsSvrDALServer { SvrId = "PeSvr" };
@@ -198,7 +199,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job33_PricingRequests()
+        public void PricingRequests()
         {
             var requests = Serve("PriceSvr", r => r.Destination == "QUOTESPREAD.LAST" ? "[" + Paras(r) + "]" : Paras(r));
             var dal = new PricingDALServer { SvrId = "PriceSvr" };
@@ -213,7 +214,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job34_PriceWarnings()
+        public void PriceWarnings()
         {
             var requests = Serve("PriceSvr", r => r.Destination == "WARNING.INIT" ? "[" + Paras(r) + "]" : r.Destination == "WARNING.MANUALCHECK" ? Paras(r) : "true");
             var dal = new PricingDALServer { SvrId = "PriceSvr" };
@@ -243,7 +244,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job35_CustomPrices()
+        public void CustomPrices()
         {
             var requests = ServeList("CustomSvr");
             var dal = new CustomPricingDALServer { SvrId = "CustomSvr" };
@@ -259,7 +260,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job36_ExternalRates()
+        public void ExternalRates()
         {
             var requests = ServeList("ExtSvr");
             var dal = new RateExternalDALServer { SvrId = "ExtSvr" };
@@ -275,7 +276,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job37_LivePricingOrdersAndMarketData()
+        public void LivePricingOrdersAndMarketData()
         {
             var requests = Echo("LiveSvr");
             var dal = new PricingSvrDALServer { SvrId = "LiveSvr" };
@@ -296,7 +297,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job38_SimulatedPricingGivesASnapshotThenUpdates()
+        public void SimulatedPricingGivesASnapshotThenUpdates()
         {
             var dal = new SimulatePricingSvrDALServer();
             var got = Capture(dal);
@@ -315,7 +316,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job39_QuoteServerStatus()
+        public void QuoteServerStatus()
         {
             var dal = new QuoteSvrDALServer();
             var got = Capture(dal);
@@ -325,7 +326,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job40_InternalRateStatistics()
+        public void InternalRateStatistics()
         {
             var requests = new List<Message>();
             MQIIIManager.Instance.Connect("RateSvr", r =>
@@ -356,7 +357,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job41_RiskMonitorByTopic()
+        public void RiskMonitorByTopic()
         {
             var dal = new RiskMonitorSvrDALServer { SvrId = "RiskSvr" };
             var risk = new List<object>();
@@ -371,7 +372,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job42_Settlement()
+        public void Settlement()
         {
             var requests = Echo("StlSvr");
             var dal = new SettlementSvrDALServer { SvrId = "StlSvr" };
@@ -387,7 +388,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job43_StopLossLimits()
+        public void StopLossLimits()
         {
             var dal = new StoplosslimitSvrDALServer { SvrId = "LimitSvr", TopicLimit = "SL.LIMIT", TopicDetail = "SL.DETAIL" };
             var got = Capture(dal);
@@ -399,7 +400,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job44_MarketPricePushesDecodeTheFeed()
+        public void MarketPricePushesDecodeTheFeed()
         {
             var dal = new MktPriceSvrDALServer { SvrId = "MktSvr" };
             var got = Capture(dal);
@@ -411,7 +412,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job45_UserCheckAndForcedLogout()
+        public void UserCheckAndForcedLogout()
         {
             var requests = Serve("UserSvr", r =>
             {

@@ -43,17 +43,18 @@ using Rn = Ats.Model.RN.MO.Message;
 namespace Ats.DAL.CEDA.Tests
 {
     /// <summary>
-    /// One test a job (JOBS.md rows 1 to 23), each through the DAL class on the stand-in bus.
+    /// Admin, access control, order, cash, customer and margin services, each through its DAL class on
+    /// the stand-in bus.
     /// </summary>
-    public class JobTests
+    public class AdminOrderAndAccountServerTests
     {
-        public JobTests()
+        public AdminOrderAndAccountServerTests()
         {
             SignIn();
         }
 
         [Fact]
-        public void Job01_FeedStatusPushIsUnzippedToFixFS()
+        public void FeedStatusPushIsUnzippedToFixFS()
         {
             var dal = new FeedStatusMonitorDALService();
             var got = Capture(dal);
@@ -63,7 +64,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job02_ServiceBatchLogAndPnlGoToServiceBatch()
+        public void ServiceBatchLogAndPnlGoToServiceBatch()
         {
             var requests = Echo("ServiceBatch");
             var dal = new ManualServiceBatchDALServer();
@@ -77,7 +78,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job03_SystemAlertPushIsUnzippedToOfrWninfTbl()
+        public void SystemAlertPushIsUnzippedToOfrWninfTbl()
         {
             var dal = new SystemAlertDALService();
             var got = Capture(dal);
@@ -87,7 +88,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job04_SystemMessagesAreSearchedUpdatedAndPushed()
+        public void SystemMessagesAreSearchedUpdatedAndPushed()
         {
             var requests = Echo("AdminSvr");
             var dal = new SystemMsgDALServer();
@@ -111,7 +112,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job05_CalendarAnswersAreCachedAndDatesAsked()
+        public void CalendarAnswersAreCachedAndDatesAsked()
         {
             var requests = Serve("AdminSvr", r => r.Destination == "pingo.calendar"
                 ? JsonConvert.SerializeObject(new { Code = "T" + Json(r)["term"], id = Json(r)["id"] })
@@ -133,7 +134,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job06_UrgentNoticeIsRaisedThroughDALAdminOrder()
+        public void UrgentNoticeIsRaisedThroughDALAdminOrder()
         {
             var dal = new AdminSvrDALServer();
             var orders = new List<object>();
@@ -149,7 +150,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job07_AccessControlStatusFollowsBusListAndEvents()
+        public void AccessControlStatusFollowsBusListAndEvents()
         {
             var dal = new AcsDALServer { SvrId = "AcsSvr", Topic = "ACS.SERVERS" };
             var got = Capture(dal);
@@ -175,7 +176,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job08_RfqGoesToTickTopicAndSnapshotsArePushed()
+        public void RfqGoesToTickTopicAndSnapshotsArePushed()
         {
             var requests = Serve("ApsSvr", r => JsonConvert.SerializeObject(new { count = JArray.Parse(Paras(r)).Count, id = JArray.Parse(Paras(r))[0]["id"] }));
             var dal = new APSDALServer { SvrId = "ApsSvr", MsgSerializerType = MsgSerializerType.JSON };
@@ -192,7 +193,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job09_AlgoOrdersAndTheirReportsAndRejects()
+        public void AlgoOrdersAndTheirReportsAndRejects()
         {
             var requests = Echo("AlgoSvr");
             var dal = new ALGODALServer { SvrId = "AlgoSvr" };
@@ -215,7 +216,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job10_BilateralNegotiationRequestsAndRoutedPushes()
+        public void BilateralNegotiationRequestsAndRoutedPushes()
         {
             var requests = Echo("BilSvr");
             var dal = new BilateralOrderSvrDALServer { SvrId = "BilSvr" };
@@ -244,7 +245,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job11_ManualBilateralPushesAreRouted()
+        public void ManualBilateralPushesAreRouted()
         {
             var dal = new BilateralOrderMnuSvrDALServer { SvrId = "BilMnuSvr" };
             var orders = new List<object>();
@@ -255,7 +256,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job12_CashPostingsGoToCashSvr()
+        public void CashPostingsGoToCashSvr()
         {
             var requests = Echo("CashSvr");
             var dal = new CashSvrDALServer();
@@ -268,7 +269,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job13_BankSigningGoesToCCBSvrAndExecutionToSvrId()
+        public void BankSigningGoesToCCBSvrAndExecutionToSvrId()
         {
             var signing = Echo("CCBSvr");
             var execution = Echo("CcbExec");
@@ -285,7 +286,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job14_CrossingOrdersAndTheirPushes()
+        public void CrossingOrdersAndTheirPushes()
         {
             var requests = Echo("CrossSvr");
             var dal = new CrossingOrderSvrDALServer { SvrId = "CrossSvr" };
@@ -312,7 +313,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job15_OpenClosePushes()
+        public void OpenClosePushes()
         {
             var dal = new OpenCloseSvrDALServer { SvrId = "OpenCloseSvr" };
             var got = Capture(dal);
@@ -322,7 +323,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job16_CustomerAndAccountInfo()
+        public void CustomerAndAccountInfo()
         {
             var requests = Serve("CustSvr", r => (string)Json(r)["CustNo"] == "C1" ? "{\"Code\":\"0000\",\"Data\":" + Pushed + "}" : "{\"Code\":\"0404\",\"Data\":{}}");
             var dal = new CustInfoDALServer { SvrId = "CustSvr" };
@@ -336,7 +337,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job17_ExternalMoneyInAndOut()
+        public void ExternalMoneyInAndOut()
         {
             var requests = Echo("CustSvr");
             var dal = new CustInfoDALServer { SvrId = "CustSvr" };
@@ -353,7 +354,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job18_DealMatchingGivesTheStatusCode()
+        public void DealMatchingGivesTheStatusCode()
         {
             Serve("DealSvr", r => JsonConvert.SerializeObject(new { Code = Json(r)["deal"] + "@" + r.Destination.Split('.').Last() }));
             var dal = new DealMatchInfoDALServer { SvrId = "DealSvr" };
@@ -363,7 +364,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job19_PositionBroadcastsDecodeTheFeed()
+        public void PositionBroadcastsDecodeTheFeed()
         {
             var dal = new DisPositionDALServer { SvrId = "PosSvr" };
             var got = Capture(dal);
@@ -375,7 +376,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job20_GarlaLinSettlementTasks()
+        public void GarlaLinSettlementTasks()
         {
             var requests = Echo("GarlaSvr");
             var dal = new GarlaLinSvrDALServer { SvrId = "GarlaSvr" };
@@ -390,7 +391,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job21_MarginRequests()
+        public void MarginRequests()
         {
             var margin = Echo("MarginSvr");
             var cash = Echo("CashSvr");
@@ -410,7 +411,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job22_MarginPushesReachTheirEvents()
+        public void MarginPushesReachTheirEvents()
         {
             var dal = new MarginSvrDALServer { SvrId = "MarginPushSvr" };
             var got = Capture(dal);
@@ -434,7 +435,7 @@ namespace Ats.DAL.CEDA.Tests
         }
 
         [Fact]
-        public void Job23_RateModifiersForOwnAndOtherUsers()
+        public void RateModifiersForOwnAndOtherUsers()
         {
             var requests = Serve("ModSvr", r => Pushed);
             var dal = new ModifierDALServer { SvrId = "ModSvr" };
