@@ -214,7 +214,7 @@ namespace Ats.DAL.CEDA
         protected void doMsg(Message msg)
         {
             LogHelper.Debug(msg?.Destination);
-            MessageBody body = (MessageBody)msg?.MessageBody;
+            MessageBody body = msg?.MessageBody;
             try
             {
                 IEnumerator i = body.Values;
@@ -260,7 +260,7 @@ namespace Ats.DAL.CEDA
                     // exist before any request is made.
                     cEDAMsg.SignalID = LocalEnv.UserInfo.SessionId;
                     cEDAMsg.Destination = topic;
-                    MessageBody body = (MessageBody)cEDAMsg.MessageBody;
+                    MessageBody body = cEDAMsg.MessageBody;
                     body.addString((short)Message.MessageTag.MSGTYPE, parasType);
 
                     //不是期权定价且超过最大字段长度时压缩
