@@ -39,24 +39,21 @@ namespace Ats.DAL.CEDA.ALGO
         {
             var msg = MsgHelper.Serializer(orderCancelReplaceRequest, MsgSerializerType);
             string topic = "rn.algo.o.c";
-            var result = RequestMessage<PResult>(SvrId, topic, msg, MsgSerializerType.ToString().ToUpper(), orderCancelReplaceRequest.StandardHeader.MsgType);
-            return result;
+            return RequestMessage<PResult>(SvrId, topic, msg, MsgSerializerType.ToString().ToUpper(), orderCancelReplaceRequest.StandardHeader.MsgType);
         }
 
         public AtsMsg<PResult> Open(NewOrderSingle newOrderSingle)
         {
             var msg = MsgHelper.Serializer(newOrderSingle, MsgSerializerType);
             string topic = "rn.algo.o.n";
-            var result = RequestMessage<PResult>(SvrId, topic, msg, MsgSerializerType.ToString().ToUpper(), newOrderSingle.StandardHeader.MsgType);
-            return result;
+            return RequestMessage<PResult>(SvrId, topic, msg, MsgSerializerType.ToString().ToUpper(), newOrderSingle.StandardHeader.MsgType);
         }
 
         public AtsMsg<PResult> Replace(NewOrderSingle newOrderSingle)
         {
             var msg = MsgHelper.Serializer(newOrderSingle, MsgSerializerType);
             string topic = "rn.algo.o.r";
-            var result = RequestMessage<PResult>(SvrId, topic, msg, MsgSerializerType.ToString().ToUpper(), newOrderSingle.StandardHeader.MsgType);
-            return result;
+            return RequestMessage<PResult>(SvrId, topic, msg, MsgSerializerType.ToString().ToUpper(), newOrderSingle.StandardHeader.MsgType);
         }
 
         public event OnDataDel OnDALOrderCancelReject;

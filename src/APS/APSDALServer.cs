@@ -38,8 +38,7 @@ namespace Ats.DAL.CEDA.APS
             string topic = "rn.aps.tick";
             // The serializer name in upper case tells the receiver how to read the payload; the
             // request message type is fixed at WV.
-            var result = RequestMessage<PResult>(SvrId, topic, msg, MsgSerializerType.ToString().ToUpper(), "WV");
-            return result;
+            return RequestMessage<PResult>(SvrId, topic, msg, MsgSerializerType.ToString().ToUpper(), "WV");
 
         }
 

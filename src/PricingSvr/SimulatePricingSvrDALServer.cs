@@ -84,8 +84,7 @@ namespace Ats.DAL.CEDA.PricingSvr
         {
             string priceSvrMsg = MsgHelper.Serializer(newOrderSingle);
             LogHelper.Debug(priceSvrMsg);
-            AtsMsg<ExecutionReport> ret = AtsMsgHelper.CreateAtsMessage<ExecutionReport>();
-            return ret;
+            return AtsMsgHelper.CreateAtsMessage<ExecutionReport>();
         }
 
         public void SubScribePricing(string[] topics)

@@ -119,8 +119,7 @@ namespace Ats.DAL.CEDA.Validation
             logoutParameter.Add("sid", sessionId);
             logoutParas.Add("parameter", logoutParameter);
             var logoutSerializeParas = MsgHelper.Serializer(logoutParas);
-            var logoutAtsMsg = RequestMessage<Dictionary<String, object>>(SvrId, Topic, logoutSerializeParas, "JSON");
-            return logoutAtsMsg;
+            return RequestMessage<Dictionary<String, object>>(SvrId, Topic, logoutSerializeParas, "JSON");
         }
 
         /// <summary>
@@ -138,8 +137,7 @@ namespace Ats.DAL.CEDA.Validation
             logoutParameter.Add("groupName", parents[0]);
             logoutParas.Add("parameter", logoutParameter);
             var logoutSerializeParas = MsgHelper.Serializer(logoutParas);
-            var logoutAtsMsg = RequestMessage<Dictionary<String, object>>(SvrId, Topic, logoutSerializeParas, "JSON");
-            return logoutAtsMsg;
+            return RequestMessage<Dictionary<String, object>>(SvrId, Topic, logoutSerializeParas, "JSON");
         }
 
     }
